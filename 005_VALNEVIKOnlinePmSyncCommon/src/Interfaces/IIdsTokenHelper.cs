@@ -1,0 +1,7 @@
+namespace VALNEVIK.OnlinePm.Sync.Common.Interfaces
+{
+	public interface IIdsTokenHelper
+	{
+		string GetIdsToken();
+	}
+}
