@@ -13,10 +13,10 @@ namespace VALNEVIK.Common.Helpers
     public class RetriableRestHelper : IRestHelper
     {
         private readonly IRestHelper _restHelper;
-        private readonly ContextualPolicy _idempotentPolicy;
-        private readonly ContextualPolicy _nonidempotentPolicy;
+        private readonly ISyncPolicy _idempotentPolicy;
+        private readonly ISyncPolicy _nonidempotentPolicy;
 
-        public RetriableRestHelper(IRestHelper restHelper, ContextualPolicy idempotentPolicy, ContextualPolicy nonIdempotentPolicy)
+        public RetriableRestHelper(IRestHelper restHelper, ISyncPolicy idempotentPolicy, ISyncPolicy nonIdempotentPolicy)
         {
             _restHelper = restHelper;
             _idempotentPolicy = idempotentPolicy;

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics.CodeAnalysis;
 using VALNEVIK.Common.ExtensionMethods;
 using VALNEVIK.Common.Model;
@@ -7,6 +8,7 @@ using NLog.Common;
 using NLog.Config;
 using NLog.Targets;
 using RestSharp;
+using RestSharp.Authenticators;
 
 namespace VALNEVIK.Common.Logging
 {
@@ -78,7 +80,7 @@ namespace VALNEVIK.Common.Logging
             string urlHost = $"{Host}?index={ProjectId}&sourcetype={SourceType}";
             var client = new RestClient
             {
-                BaseUrl = urlHost,
+                BaseUrl = new Uri(urlHost),
                 Authenticator = new HttpBasicAuthenticator(Username, Password)
             };
             client.AddHandler(ContentType.Json.GetDescription(), new JsonNetDeserializer());
@@ -94,12 +96,9 @@ namespace VALNEVIK.Common.Logging
 
             request.Parameters.Clear();
 
-            request.AddParameter(new Parameter
-            {
-                Name = ContentType.Json.GetDescription(),
-                Value = logMessage,
-                Type = ParameterType.RequestBody
-            });
+            request.AddParameter(new Parameter(ContentType.Json.GetDescription(),
+                logMessage,
+                ParameterType.RequestBody));
 
             return request;
         }

@@ -9,6 +9,7 @@ using NLog.Common;
 using NLog.Config;
 using NLog.Targets;
 using RestSharp;
+using RestSharp.Authenticators;
 
 namespace VALNEVIK.Common.Logging
 {
@@ -78,7 +79,7 @@ namespace VALNEVIK.Common.Logging
         {
             var client = new RestClient
             {
-                BaseUrl = Host,
+                BaseUrl = new Uri(Host),
                 Authenticator = new HttpBasicAuthenticator(Username, Password)
             };
             client.AddHandler(ContentType.Json.GetDescription(), new JsonNetDeserializer());
@@ -97,12 +98,9 @@ namespace VALNEVIK.Common.Logging
 
             // With a RequestBody parameter, RestSharp uses the name as the content type and the
             // value as the raw body.
-            request.AddParameter(new Parameter
-            {
-                Name = ContentType.Json.GetDescription(),
-                Value = new KeyValuePair<string, string[]>(QueueName, new[] { logMessage }).SerializeToJson(),
-                Type = ParameterType.RequestBody
-            });
+            request.AddParameter(new Parameter(ContentType.Json.GetDescription(),
+                new KeyValuePair<string, string[]>(QueueName, new[] { logMessage }).SerializeToJson(),
+                ParameterType.RequestBody));
             request.AddHeader("x-myobapi-key", DevKey);
 
             return request;

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using VALNEVIK.Common.ExtensionMethods;
 using RestSharp;
+using RestSharp.Authenticators;
 
 namespace VALNEVIK.Common.Security
 {

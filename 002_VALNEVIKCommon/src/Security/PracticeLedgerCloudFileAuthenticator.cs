@@ -1,5 +1,6 @@
 using System;
 using RestSharp;
+using RestSharp.Authenticators;
 using VALNEVIK.Common.ExtensionMethods;
 
 namespace VALNEVIK.Common.Security
@@ -8,7 +9,7 @@ namespace VALNEVIK.Common.Security
     /// Adds a Bearer Authorization header to every request, plus either the practice id and dev key
     /// headers or the JSON content and accept headers, depending on the mode.
     /// </summary>
-    public class PracticeLedgerCloudFileAuthenticator : OAuth2Authenticator
+    public class PracticeLedgerCloudFileAuthenticator : OAuth2Authenticator, IAuthenticator
     {
         public string Version { get; private set; }
 
@@ -75,7 +76,12 @@ namespace VALNEVIK.Common.Security
             }
         }
 
-        public override void Authenticate(IRestClient client, IRestRequest request)
+        protected override Parameter GetAuthenticationParameter(string accessToken)
+        {
+            return new Parameter(AuthorizationHeader, _authorizationValue, ParameterType.HttpHeader);
+        }
+
+        public new void Authenticate(IRestClient client, IRestRequest request)
         {
             // Authorization is added first in both modes; only the extra headers differ.
             AddAuthorizationHeader(request);

@@ -1,0 +1,9 @@
+namespace VALNEVIK.Common.Model
+{
+    /// <summary>
+    /// Marker for the context whose public properties a logger adds to each log event.
+    /// </summary>
+    public interface IContext
+    {
+    }
+}
