@@ -34,6 +34,7 @@ namespace VALNEVIK.Central.Common.AppServices
         }       
         public LogToNLog(string fileName)
         {
+            this._nLogLogger = LogManager.GetLogger("nlog");
             m_FileName = fileName;
             // The folder is created up front so that the later FileStream open does not fail on a
             // missing directory.

@@ -1,3 +1,5 @@
+using VALNEVIK.Common.Security;
+
 namespace VALNEVIK.Central.Common.AppServices.Security
 {
     /// <summary>

@@ -32,7 +32,7 @@ namespace VALNEVIK.Central.Common.AppServices.Security
         };
 
         // The seeds are the index for locating the cipher key from the lines.
-        private IEnumerable<int> Seeds => DefaultSeeds;
+        internal IEnumerable<int> Seeds => DefaultSeeds;
 
         /// <summary>
         /// Extract Cipher Key from the string list.

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
+using VALNEVIK.Common.Security;
 
 namespace VALNEVIK.Central.Common.AppServices.Security
 {
@@ -65,6 +67,10 @@ namespace VALNEVIK.Central.Common.AppServices.Security
             }
             return keys;
         }
+
+        public List<int> Seeds => new CipherKeyService().Seeds.ToList();
+
+        public IEncryptionService EncryptionService => _encryptionService;
 
         // Encrypt data
         public string EncryptData(string dataToEncrypt)

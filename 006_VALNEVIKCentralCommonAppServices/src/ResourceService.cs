@@ -1,0 +1,20 @@
+using System;
+using System.Threading;
+
+namespace VALNEVIK.Central.Common.AppServices
+{
+    public static class ResourceService
+    {
+        /// <summary>
+        /// In AO mode resource strings with an ".AOMode" variant use it; read from the "AOMode"
+        /// app setting.
+        /// </summary>
+        public static bool IsAOMode { get; set; } =
+            string.Equals(AppSettingsWrapper.Get("AOMode", "false"), "true", StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// The UI culture's language and country, for example "en-AU".
+        /// </summary>
+        public static string LanguageCountry => Thread.CurrentThread.CurrentUICulture.Name;
+    }
+}
