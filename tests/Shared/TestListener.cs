@@ -9,19 +9,20 @@ namespace VALNEVIK.Tests
 {
     /// <summary>
     /// An HTTP listener on 127.0.0.1 that records each request and answers with what Answer gives.
+    /// As a proxy it takes requests for any host name.
     /// </summary>
     public sealed class TestListener : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();
 
-        public TestListener()
+        public TestListener(bool asProxy = false)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Url = $"http://127.0.0.1:{Port}/";
-            _listener.Prefixes.Add(Url);
+            _listener.Prefixes.Add(asProxy ? $"http://*:{Port}/" : Url);
             _listener.Start();
             Task.Run(Serve);
         }
@@ -48,7 +49,7 @@ namespace VALNEVIK.Tests
                 var request = new Request
                 {
                     Method = context.Request.HttpMethod,
-                    Url = context.Request.Url.PathAndQuery,
+                    Url = context.Request.RawUrl,
                     Headers = context.Request.Headers,
                     Body = new StreamReader(context.Request.InputStream).ReadToEnd()
                 };
