@@ -4,8 +4,6 @@ using VALNEVIK.Central.Common.AppServices;
 using VALNEVIK.Central.Common.AppServices.Security;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace VALNEVIK.Central.Common.AppServices.Tests
 {
     public class LookupAndSecurityTests

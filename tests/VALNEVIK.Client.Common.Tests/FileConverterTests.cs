@@ -9,8 +9,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using VALNEVIK.Client.Common.FileConverter;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace VALNEVIK.Client.Common.Tests
 {
     public class FileConverterTests

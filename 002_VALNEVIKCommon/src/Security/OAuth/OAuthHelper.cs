@@ -4,8 +4,7 @@ namespace VALNEVIK.Common.Security.OAuth
     using System.IO;
     using System.Net;
     using System.Text;
-    using System.Web;
-    using VALNEVIK.Common.ExtensionMethods;
+        using VALNEVIK.Common.ExtensionMethods;
 
     /// <summary>
     /// Builds the requests to the OAuth provider and sends them. Each action goes to
@@ -106,7 +105,7 @@ namespace VALNEVIK.Common.Security.OAuth
 
         private static string Encode(string value)
         {
-            return HttpUtility.UrlEncode(value ?? string.Empty);
+            return Uri.EscapeDataString(value ?? string.Empty);
         }
     }
 }
