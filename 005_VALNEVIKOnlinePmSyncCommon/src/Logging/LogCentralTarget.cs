@@ -116,16 +116,13 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Logging
         /// </summary>
         private Parameter CreateMessageJsonBodyParameter(object logMessage)
         {
-            return new Parameter
-            {
-                Name = ContentType.Json.GetDescription(),
-                Value = new
+            return new Parameter(ContentType.Json.GetDescription(),
+                new
                 {
                     logQueue = QueueName,
                     logMessage = new[] { logMessage }
                 }.SerializeToJson(),
-                Type = ParameterType.RequestBody
-            };
+                ParameterType.RequestBody);
         }
     }
 }

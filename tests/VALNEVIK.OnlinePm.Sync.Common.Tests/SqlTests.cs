@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Threading;
+using NLog.Targets;
+using VALNEVIK.OnlinePm.Sync.Common.Helpers;
+using VALNEVIK.OnlinePm.Sync.Common.Managers;
+using VALNEVIK.OnlinePm.Sync.Common.Queries;
+using Xunit;
+
+namespace VALNEVIK.OnlinePm.Sync.Common.Tests
+{
+    public class SqlTests
+    {
+        private static SqlHelper Helper(string database)
+        {
+            var helper = new SqlHelper();
+            helper.Initialise(Practices.ConnectionString(database));
+            return helper;
+        }
+
+        public class Setting
+        {
+            public string Keyname { get; set; }
+            public string KeyValue { get; set; }
+        }
+
+        [Fact]
+        public void Sql_helper_writes_and_reads_the_sync_status()
+        {
+            var helper = Helper("Practice1");
+
+            helper.ExecuteCommand(Status.SetSyncStatus, helper.GetSyncStatusParameters(SyncStatus.Syncing));
+            helper.ExecuteCommandWithTran(Status.SetSyncStatus, helper.GetSyncStatusParameters(SyncStatus.Paused));
+
+            Assert.Equal("Practice1", helper.DatabaseName);
+            Assert.Equal("3", helper.ExecuteScalar<string>(Status.GetSyncStatus));
+            Assert.Equal("3", helper.ExecuteScalarWithSnapshotTran<string>(Status.GetSyncStatus));
+            var settings = helper.ExecuteReader<Setting>("SELECT [Keyname], [KeyValue] FROM [dbo].[pmo_SyncConfiguration] ORDER BY [Keyname]");
+            Assert.Equal(new[] { "pmo_sync_LastStatusUpdate", "pmo_sync_SyncStatus" }, settings.Select(s => s.Keyname));
+            Assert.Matches(@"^\d{4}-\d\d-\d\dT\d\d:\d\d:\d\d\.\d{3}Z$", settings[0].KeyValue);
+        }
+
+        [Fact]
+        public void Sql_helper_reads_provisioning_and_settings_with_its_parameters()
+        {
+            var provisioned = Helper("Practice1");
+            var unprovisioned = Helper("Practice2");
+
+            Assert.Equal(Practices.Practice1, provisioned.ExecuteScalar<Guid?>(Init.GetProvisionedDatasetId));
+            Assert.Null(unprovisioned.ExecuteScalar<Guid?>(Init.GetProvisionedDatasetId));
+            Assert.Equal("True", provisioned.ExecuteReaderWithSnapshotTran<string>(Init.GetSyncEnabled).Single());
+            Assert.Equal(1L, provisioned.ExecuteScalar<long>("SELECT COUNT(*) FROM [dbo].[AF_OnlineProvisioning] WHERE ProductId >= @version AND ProductId <= @maxVer", provisioned.GetSyncParameters(100, 101)));
+            Assert.Equal(0L, provisioned.ExecuteScalar<long>("SELECT COUNT(*) FROM [dbo].[AF_OnlineProvisioning] WHERE ProductId >= @version", provisioned.GetSyncMinParameters(102)));
+            using (var connection = provisioned.GetConnection())
+            {
+                connection.Open();
+                Assert.Contains("<Token>crypt</Token>", provisioned.ExecuteScalarWithSnapshotTranWithSnapshotIsolationLevel<string>(Init.GetPracticeMyValnevikSettingsModelXml, connection));
+                Assert.Single(provisioned.ExecuteReaderWithSnapshotTranWithOpenSnapshotIsolationLevel<Guid>("SELECT DataSetId FROM AF_OnlineProvisioning", connection));
+            }
+
+            Assert.Throws<SqlException>(() => provisioned.ExecuteCommand("UPDATE [dbo].[NoSuchTable] SET X = 1"));
+        }
+
+        [Fact]
+        public void Practice_db_manager_finds_data_sets_and_reports_newly_provisioned_ones()
+        {
+            MemoryTarget lines;
+            var logger = Practices.Logger(out lines);
+            var reported = new List<Guid>();
+            var cacheUpdated = new ManualResetEventSlim();
+            var newId = Guid.NewGuid();
+            using (var manager = new PracticeDbManager(logger, new SqlHelper()))
+            {
+                manager.ProvisionedDataSetIdsUpdated = ids => { lock (reported) reported.AddRange(ids); };
+                manager.DatabaseCacheUpdated += (sender, e) => cacheUpdated.Set();
+
+                manager.Init();
+                var atStart = manager.GetDataSetIds().ToList();
+                Helper("Practice2").ExecuteCommand("INSERT INTO [dbo].[AF_OnlineProvisioning] (DataSetId, ProductId) VALUES (@id, 101)", new SqlParameter("@id", newId));
+                for (var i = 0; i < 100 && reported.Count == 0; i++) Thread.Sleep(100);
+                System.IO.File.SetLastWriteTime(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lookup.xml"), DateTime.Now);
+
+                Assert.Equal(new[] { Practices.Practice1 }, atStart);
+                Assert.Equal(new[] { newId }, reported);
+                Assert.Contains(newId, manager.GetDataSetIds());
+                Assert.Contains("Database=Practice2", manager.ConnectionString(newId));
+                Assert.True(cacheUpdated.Wait(10000));
+            }
+        }
+    }
+}
