@@ -82,11 +82,8 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status
 
         private static IContainer Bootstrap()
         {
-            // The container comes from ObjectFactory, so Ioc.Bootstrap must register everything
-            // resolved here.
-            ObjectFactory.Initialize(Ioc.Bootstrap);
-
-            return ObjectFactory.Container;
+            // Ioc.Bootstrap must register everything resolved here.
+            return new Container(Ioc.Bootstrap);
         }
     }
 }

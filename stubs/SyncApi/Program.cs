@@ -17,7 +17,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -93,7 +92,7 @@ namespace SyncApi
         private object Handle(HttpListenerRequest request, out int status)
         {
             var path = request.Url.AbsolutePath.TrimEnd('/').ToLowerInvariant();
-            var form = HttpUtility.ParseQueryString(new StreamReader(request.InputStream).ReadToEnd());
+            var form = ParseForm(new StreamReader(request.InputStream).ReadToEnd());
             var bearer = (request.Headers["Authorization"] ?? "").Replace("Bearer ", "");
             status = 200;
 
@@ -131,6 +130,24 @@ namespace SyncApi
                     return Refuse(out status, 404, "not_found");
             }
         }
+
+        /// <summary>
+        /// Reads a URL-encoded form body (System.Web is left out: under Mono it swaps the host
+        /// process's configuration for a web one).
+        /// </summary>
+        private static NameValueCollection ParseForm(string body)
+        {
+            var form = new NameValueCollection();
+            foreach (var pair in body.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var parts = pair.Split(new[] { '=' }, 2);
+                form[Decode(parts[0])] = parts.Length > 1 ? Decode(parts[1]) : string.Empty;
+            }
+
+            return form;
+        }
+
+        private static string Decode(string value) => Uri.UnescapeDataString(value.Replace('+', ' '));
 
         private static object Refuse(out int status, int code, string error)
         {

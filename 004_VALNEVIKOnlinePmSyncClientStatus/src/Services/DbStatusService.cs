@@ -130,7 +130,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Services
                     };
                 }
 
-                status = statusCheck.SyncStatus;
+                status = statusCheck.SyncStatus.Value;
             }
 
             return new DatabaseInfo

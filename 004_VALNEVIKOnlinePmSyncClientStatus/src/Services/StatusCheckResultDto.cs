@@ -7,7 +7,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Services
         /// <summary>
         /// Null means the sync service has not initialised.
         /// </summary>
-        public SyncStatus SyncStatus { get; set; }
+        public SyncStatus? SyncStatus { get; set; }
 
         /// <summary>
         /// Kept as a string; the staleness policy interprets it.
