@@ -24,7 +24,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Tests
             {
                 try
                 {
-                    for (var i = 0; i < 200 && !(File.Exists(log) && File.ReadAllText(log).Contains("MinUpdateInterval")); i++) Thread.Sleep(100);
+                    for (var i = 0; i < 200 && !(File.Exists(log) && File.ReadAllText(log).Contains("MinUpdateInterval for DatasetId = " + Samples.Stale)); i++) Thread.Sleep(100);
 
                     Assert.False(program.HasExited);
                     var lines = File.ReadAllText(log);
@@ -49,12 +49,13 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Tests
             {
                 var statuses = check.GetInstance<IWorker>().Run().ToDictionary(s => s.TenantId);
 
-                Assert.Equal(4, statuses.Count);
+                Assert.Equal(5, statuses.Count);
                 Assert.Equal(TenantSyncStatus.Success, statuses[Samples.Synced].Status);
                 Assert.Equal("PracticeSynced", statuses[Samples.Synced].DatasetName);
                 Assert.Equal(TenantSyncStatus.Pending, statuses[Samples.Pending].Status);
                 Assert.Equal(TenantSyncStatus.Error, statuses[Samples.Error].Status);
                 Assert.Equal(TenantSyncStatus.Error, statuses[Samples.Stale].Status);
+                Assert.Equal(TenantSyncStatus.Error, statuses[Samples.New].Status);
             }
 
             Assert.Same(container.GetInstance<IPracticeDbManager>(), container.GetNestedContainer().GetInstance<IPracticeDbManager>());

@@ -15,6 +15,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Tests
         public static readonly Guid Pending = new Guid("a1a1a1a1-0000-4000-8000-000000000002");
         public static readonly Guid Error = new Guid("a1a1a1a1-0000-4000-8000-000000000003");
         public static readonly Guid Stale = new Guid("a1a1a1a1-0000-4000-8000-000000000005");
+        public static readonly Guid New = new Guid("a1a1a1a1-0000-4000-8000-000000000006");
 
         public static readonly string Folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleData");
 
