@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using VALNEVIK.Central.Common.AppServices;
 using VALNEVIK.Common.Logging;
 
@@ -32,7 +33,7 @@ namespace CloudBurst.Service.Common
         }
 
         /// <summary>
-        /// The databases of the lookup file; a missing file is an error.
+        /// The databases of the lookup file as it is now; a missing file is an error.
         /// </summary>
         public LookupFileReadResult Load()
         {
@@ -43,6 +44,11 @@ namespace CloudBurst.Service.Common
                     throw new FileNotFoundException("The lookup file was not found.");
                 }
 
+                // 006 keeps one parsed lookup.xml and lookup.bin per path for the whole process;
+                // forget them so that the files are read as they are now.
+                foreach (var manager in new[] { "LookupXmlManager", "LookupBinManager" })
+                    typeof(LookupConnectionManager).Assembly.GetType("VALNEVIK.Central.Common.AppServices." + manager)
+                        .GetField("_doc", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 return new LookupFileReadResult { Databases = new LookupConnectionManager().ReadAllLookupConnectionInfo() };
             }
             catch (Exception ex)

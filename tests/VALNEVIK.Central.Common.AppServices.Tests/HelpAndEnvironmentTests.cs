@@ -124,8 +124,8 @@ namespace VALNEVIK.Central.Common.AppServices.Tests
         [Fact]
         public void Images_are_loaded_from_the_images_folder()
         {
-            var path = AppDomain.CurrentDomain.BaseDirectory + "Images\\" + "blank.png";
-            new System.Drawing.Bitmap(4, 3).Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            var folder = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images"));
+            new System.Drawing.Bitmap(4, 3).Save(System.IO.Path.Combine(folder.FullName, "blank.png"), System.Drawing.Imaging.ImageFormat.Png);
 
             using (var image = Images.GetImage("blank.png"))
             {

@@ -73,6 +73,9 @@ namespace VALNEVIK.Common.Tests
             var notFound = Assert.Throws<Exception>(() => handler.Handle(Response(HttpStatusCode.NotFound, "{\"Errors\":[{\"Message\":\"No such file\"}]}")));
             Assert.Equal("No such file", notFound.Message);
             Assert.Equal(HttpStatusCode.NotFound, notFound.Data[ResponseStatus.Completed]);
+            var otherShape = Assert.Throws<Exception>(() => handler.Handle(Response(HttpStatusCode.NotFound, "{\"error\":\"unknown_tenant\"}")));
+            Assert.Equal("described", otherShape.Message);
+            Assert.Equal(HttpStatusCode.NotFound, otherShape.Data[ResponseStatus.Completed]);
             Assert.Equal("described", Assert.Throws<Exception>(() => handler.Handle(Response(HttpStatusCode.InternalServerError, "oops"))).Message);
             Assert.Throws<TimeoutException>(() => handler.Handle(Response(0, null, ResponseStatus.TimedOut)));
             Assert.Throws<NotImplementedException>(() => handler.Handle(Response(HttpStatusCode.NotImplemented, "")));

@@ -15,11 +15,12 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Tests
     internal static class Practices
     {
         public static readonly Guid Practice1 = new Guid("11111111-1111-1111-1111-111111111111");
+        public static readonly Guid Practice3 = new Guid("33333333-3333-3333-3333-333333333333");
 
         private static readonly Lazy<string> Server = new Lazy<string>(() =>
         {
             var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
-            return SqlServer.Program.Start(14331, Path.Combine(data, "PracticeSchema.sql"), new[] { Path.Combine(data, "Practice1.sql"), Path.Combine(data, "Practice2.sql") });
+            return SqlServer.Program.Start(14331, Path.Combine(data, "PracticeSchema.sql"), new[] { Path.Combine(data, "Practice1.sql"), Path.Combine(data, "Practice2.sql"), Path.Combine(data, "Practice3.sql") });
         });
 
         public static string ConnectionString(string database)

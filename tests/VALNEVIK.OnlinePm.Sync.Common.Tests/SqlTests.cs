@@ -64,29 +64,47 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Tests
         }
 
         [Fact]
-        public void Practice_db_manager_finds_data_sets_and_reports_newly_provisioned_ones()
+        public void Practice_db_manager_finds_data_sets_and_follows_the_lookup_file()
         {
             MemoryTarget lines;
             var logger = Practices.Logger(out lines);
             var reported = new List<Guid>();
             var cacheUpdated = new ManualResetEventSlim();
             var newId = Guid.NewGuid();
-            using (var manager = new PracticeDbManager(logger, new SqlHelper()))
+            var practice2 = Helper("Practice2");
+            var lookup = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lookup.xml");
+            var lookupAtStart = System.IO.File.ReadAllText(lookup);
+            try
             {
-                manager.ProvisionedDataSetIdsUpdated = ids => { lock (reported) reported.AddRange(ids); };
-                manager.DatabaseCacheUpdated += (sender, e) => cacheUpdated.Set();
+                using (var manager = new PracticeDbManager(logger, new SqlHelper()))
+                {
+                    manager.ProvisionedDataSetIdsUpdated = ids => { lock (reported) reported.AddRange(ids); };
+                    manager.DatabaseCacheUpdated += (sender, e) => cacheUpdated.Set();
 
-                manager.Init();
-                var atStart = manager.GetDataSetIds().ToList();
-                Helper("Practice2").ExecuteCommand("INSERT INTO [dbo].[AF_OnlineProvisioning] (DataSetId, ProductId) VALUES (@id, 101)", new SqlParameter("@id", newId));
-                for (var i = 0; i < 100 && reported.Count == 0; i++) Thread.Sleep(100);
-                System.IO.File.SetLastWriteTime(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lookup.xml"), DateTime.Now);
+                    manager.Init();
+                    var atStart = manager.GetDataSetIds().ToList();
+                    practice2.ExecuteCommand("INSERT INTO [dbo].[AF_OnlineProvisioning] (DataSetId, ProductId) VALUES (@id, 101)", new SqlParameter("@id", newId));
+                    for (var i = 0; i < 100 && reported.Count == 0; i++) Thread.Sleep(100);
 
-                Assert.Equal(new[] { Practices.Practice1 }, atStart);
-                Assert.Equal(new[] { newId }, reported);
-                Assert.Contains(newId, manager.GetDataSetIds());
-                Assert.Contains("Database=Practice2", manager.ConnectionString(newId));
-                Assert.True(cacheUpdated.Wait(10000));
+                    Assert.Equal(new[] { Practices.Practice1 }, atStart);
+                    Assert.Equal(new[] { newId }, reported);
+                    Assert.Contains("Database=Practice2", manager.ConnectionString(newId));
+
+                    System.IO.File.WriteAllText(lookup, lookupAtStart.Replace("PRACTICE1", "PRACTICE3").Replace("Practice1", "Practice3"));
+                    var expected = new[] { newId, Practices.Practice3 }.OrderBy(id => id).ToList();
+                    Assert.True(cacheUpdated.Wait(10000));
+                    for (var i = 0; i < 50 && !manager.GetDataSetIds().OrderBy(id => id).SequenceEqual(expected); i++) Thread.Sleep(100);
+
+                    Assert.Equal(expected, manager.GetDataSetIds().OrderBy(id => id));
+                    Assert.Null(manager.ConnectionString(Practices.Practice1));
+                    Assert.Contains("Database=Practice3", manager.ConnectionString(Practices.Practice3));
+                    Assert.Contains(lines.Logs, l => l.Contains("Lookup file changed"));
+                }
+            }
+            finally
+            {
+                System.IO.File.WriteAllText(lookup, lookupAtStart);
+                practice2.ExecuteCommand("DELETE FROM [dbo].[AF_OnlineProvisioning]");
             }
         }
     }

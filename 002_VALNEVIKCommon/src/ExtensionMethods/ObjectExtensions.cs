@@ -6,6 +6,7 @@ namespace VALNEVIK.Common.ExtensionMethods
     using System.Linq;
     using System.Reflection;
     using System.Runtime.Serialization;
+    using Newtonsoft.Json;
     using VALNEVIK.Common.Serialization;
 
     /// <summary>
@@ -32,13 +33,14 @@ namespace VALNEVIK.Common.ExtensionMethods
         }
 
         /// <summary>
-        /// Item1 tells whether the text reads as a T, Item2 holds what it read.
+        /// Item1 tells whether the text reads as a T, Item2 holds what it read; text with members
+        /// that T does not have is not a T.
         /// </summary>
         public static System.Monads.Tuple<bool, T> IsJsonDeserializable<T>(this string json)
         {
             try
             {
-                var value = json.DeserializeFromJson<T>();
+                var value = JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Error });
                 return new System.Monads.Tuple<bool, T>(value != null, value);
             }
             catch (Exception)

@@ -14,7 +14,7 @@ namespace VALNEVIK.Central.Common
         public static System.Drawing.Image GetImage(string name)
         {
             string baseDirectory=AppDomain.CurrentDomain.BaseDirectory;
-            baseDirectory += "Images\\";
+            baseDirectory = Path.Combine(baseDirectory, "Images") + Path.DirectorySeparatorChar;
 
             Image image=null;
 
