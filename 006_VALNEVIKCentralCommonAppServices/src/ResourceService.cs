@@ -1,4 +1,3 @@
-using System;
 using System.Threading;
 
 namespace VALNEVIK.Central.Common.AppServices
@@ -6,11 +5,9 @@ namespace VALNEVIK.Central.Common.AppServices
     public static class ResourceService
     {
         /// <summary>
-        /// In AO mode resource strings with an ".AOMode" variant use it; read from the "AOMode"
-        /// app setting.
+        /// In AO mode resource strings with an ".AOMode" variant use it.
         /// </summary>
-        public static bool IsAOMode { get; set; } =
-            string.Equals(AppSettingsWrapper.Get("AOMode", "false"), "true", StringComparison.OrdinalIgnoreCase);
+        public static bool IsAOMode { get; set; }
 
         /// <summary>
         /// The UI culture's language and country, for example "en-AU".

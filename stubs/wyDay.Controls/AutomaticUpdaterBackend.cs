@@ -19,15 +19,12 @@ namespace wyDay.Controls
     public enum UpdateType
     {
         Automatic,
-        CheckAndDownload,
-        OnlyCheck,
-        DoNothing
+        CheckAndDownload
     }
 
     public enum UpdateStepOn
     {
         Nothing,
-        Checking,
         UpdateAvailable,
         UpdateDownloaded,
         UpdateReadyToInstall

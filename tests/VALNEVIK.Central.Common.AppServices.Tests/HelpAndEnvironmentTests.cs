@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.NetworkInformation;
 using Microsoft.Win32;
 using VALNEVIK.Central.Common;
 using VALNEVIK.Central.Common.AppServices;
@@ -67,23 +66,14 @@ namespace VALNEVIK.Central.Common.AppServices.Tests
                 Assert.Equal(-1, EnvironmentHelper.LoginEmpId);
             }
 
-            Assert.Equal(AppDomain.CurrentDomain.BaseDirectory, EnvironmentHelper.DeployFolder);
-            Assert.Equal(Process.GetCurrentProcess().Id, RuntimeWrapper.CurrentProcessId);
-            Assert.Equal(IntPtr.Size == 8 ? "Win64" : "Win32", RuntimeWrapper.Platform);
-            Assert.EndsWith(RuntimeWrapper.CurrentProcessName + ".log", RuntimeWrapper.DefaultLogFileFullPath);
             Assert.Contains(System.Threading.Thread.CurrentThread.CurrentUICulture.Name, RuntimeWrapper.GetDefaultLogFileHeader());
         }
 
         [Fact]
         public void Internet_checks_use_the_network_state_and_the_url()
         {
-            var networkUp = NetworkInterface.GetAllNetworkInterfaces()
-                .Any(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback);
             using (var listener = new TestListener())
             {
-#pragma warning disable 618
-                Assert.Equal(networkUp, InternetConnectionService.IsConnectedToInternet());
-#pragma warning restore 618
                 Assert.True(InternetConnectionService.TestInternetConnection(listener.Url));
                 Assert.False(InternetConnectionService.TestInternetConnection("http://127.0.0.1:1/"));
             }

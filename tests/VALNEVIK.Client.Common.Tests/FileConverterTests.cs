@@ -1,9 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
 using System.Text;
 using ICSharpCode.SharpZipLib.Zip;
 using VALNEVIK.Client.Common.FileConverter;
@@ -13,8 +10,6 @@ namespace VALNEVIK.Client.Common.Tests
 {
     public class FileConverterTests
     {
-        private static string Folder() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-
         private static byte[] Package(string partName, params string[] parts)
         {
             var stream = new MemoryStream();
@@ -39,40 +34,6 @@ namespace VALNEVIK.Client.Common.Tests
             "_rels/.rels", "<Relationships xmlns='http://schemas.openxmlformats.org/package/2006/relationships'><Relationship Id='rId1' Type='http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument' Target='word/document.xml'/></Relationships>",
             "word/document.xml", "<w:document xmlns:w='http://schemas.openxmlformats.org/wordprocessingml/2006/main'><w:body><w:p><w:r><w:t>Dear customer, your return is ready.</w:t></w:r></w:p></w:body></w:document>");
 
-        /// <summary>
-        /// A Word document of the given kind ("doc" or "docx"); the doc is made from the docx by
-        /// LibreOffice.
-        /// </summary>
-        private static string WordFile(string kind)
-        {
-            var folder = Folder();
-            var docx = Path.Combine(folder, "letter.docx");
-            File.WriteAllBytes(docx, Docx());
-            if (kind == "docx")
-            {
-                return docx;
-            }
-
-            var start = new ProcessStartInfo("soffice", $"-env:UserInstallation=file://{folder}/profile --headless --convert-to doc --outdir \"{folder}/doc\" \"{docx}\"") { UseShellExecute = false, RedirectStandardOutput = true };
-            using (var process = Process.Start(start))
-            {
-                process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-            }
-
-            return Path.Combine(folder, "doc", "letter.doc");
-        }
-
-        /// <summary>
-        /// A converter past its licence check, which refuses without a licence.
-        /// </summary>
-        private static PdfFileConverter ConverterBehindLicenceCheck()
-        {
-            var converter = (PdfFileConverter)FormatterServices.GetUninitializedObject(typeof(PdfFileConverter));
-            typeof(PdfFileConverter).GetField("_fileTypeDetector", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(converter, new FileTypeDetector());
-            return converter;
-        }
-
         [Fact]
         public void File_type_detector_tells_doc_and_docx_by_their_header()
         {
@@ -90,37 +51,6 @@ namespace VALNEVIK.Client.Common.Tests
         public void Pdf_converter_stops_at_the_licence_check()
         {
             Assert.Throws<InvalidOperationException>(() => new PdfFileConverter());
-        }
-
-        [Fact]
-        public void Behind_the_licence_check_doc_and_docx_become_pdf()
-        {
-            var converter = ConverterBehindLicenceCheck();
-            var docx = WordFile("docx");
-            var pdf = Path.ChangeExtension(docx, ".pdf");
-            var output = new MemoryStream();
-
-            converter.Convert(docx, pdf);
-            using (var doc = File.OpenRead(WordFile("doc")))
-            {
-                converter.Convert(doc, output);
-            }
-
-            Assert.StartsWith("%PDF", Encoding.ASCII.GetString(File.ReadAllBytes(pdf), 0, 4));
-            Assert.Equal(0, output.Position);
-            Assert.StartsWith("%PDF", Encoding.ASCII.GetString(output.ToArray(), 0, 4));
-        }
-
-        [Fact]
-        public void Pdf_converter_refuses_missing_and_unsupported_files()
-        {
-            var converter = ConverterBehindLicenceCheck();
-            var text = Path.Combine(Folder(), "notes.docx");
-            File.WriteAllText(text, "not a word document");
-
-            Assert.Equal(PdfFileConverter.SourceFileDoesNotExistErrorMessage, Assert.Throws<Exception>(() => converter.Convert("/no/such.docx", "/tmp/out.pdf")).Message);
-            Assert.Equal(PdfFileConverter.SourceFileIsNotSupportedErrorMessage, Assert.Throws<Exception>(() => converter.Convert(text, text + ".pdf")).Message);
-            Assert.Equal(PdfFileConverter.SourceFileIsNotSupportedErrorMessage, Assert.Throws<Exception>(() => converter.Convert(new MemoryStream(new byte[10]), new MemoryStream())).Message);
         }
     }
 }

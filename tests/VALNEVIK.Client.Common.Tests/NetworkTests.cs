@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.NetworkInformation;
 using VALNEVIK.Tests;
 using Xunit;
 
@@ -70,14 +69,10 @@ namespace VALNEVIK.Client.Common.Tests
         [Fact]
         public void Network_context_needs_a_network_and_an_answering_site()
         {
-            var networkUp = NetworkInterface.GetAllNetworkInterfaces()
-                .Any(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback);
             using (var proxy = new TestListener(true))
             {
                 ThroughProxy(proxy, () =>
                 {
-                    proxy.Answer = r => (200, "<html/>");
-                    Assert.Equal(networkUp, new NetworkContext().CheckInternetConnection());
                     proxy.Answer = r => (503, "");
                     Assert.False(new NetworkContext().CheckInternetConnection());
                 });

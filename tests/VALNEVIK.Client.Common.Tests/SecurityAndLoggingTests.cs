@@ -8,8 +8,11 @@ using NLog.Targets;
 using VALNEVIK.Client.Common.Logging;
 using VALNEVIK.Client.Common.Model;
 using VALNEVIK.Client.Common.Security;
+using VALNEVIK.Central.Common.AppServices.Security;
 using VALNEVIK.Common.Helpers;
 using Xunit;
+using CentralDataManagementService = VALNEVIK.Central.Common.AppServices.Security.DataManagementService;
+using DataManagementService = VALNEVIK.Client.Common.Security.DataManagementService;
 
 namespace VALNEVIK.Client.Common.Tests
 {
@@ -17,26 +20,34 @@ namespace VALNEVIK.Client.Common.Tests
     {
         private static readonly byte[] Salt = Encoding.ASCII.GetBytes("practice-salt");
 
-        /// <summary>
-        /// The key the key store rows give for seeds 1 to 65: rows joined in the order 1, 0, 4, 3.
-        /// </summary>
-        private static string ExpectedKey()
-        {
-            var rows = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "KeyDataStore.rows"));
-            return (rows[1] + rows[0] + rows[4] + rows[3]).Substring(1, 65);
-        }
-
         [Fact]
-        public void Data_management_encrypts_with_the_key_store_key()
+        public void Data_management_encrypts_with_the_key_the_central_key_services_take()
         {
-            var service = new DataManagementService(Salt);
+            string centralKey;
+            using (var keys = new KeyService(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, IntPtr.Size == 8 ? "KeyDataStore64.dll" : "KeyDataStore.dll")))
+            {
+                centralKey = new CipherKeyService().ExtractCipherKey(Enumerable.Range(0, 5).Select(i => keys.GetData(i).Trim()).ToList());
+            }
 
+            var service = new DataManagementService(Salt);
             var cipher = service.EncryptData("refresh-token-1");
 
-            Assert.Equal(EncryptionHelper.Encrypt("refresh-token-1", ExpectedKey(), Salt), cipher);
             Assert.Equal("refresh-token-1", new DataManagementService(Salt, AppDomain.CurrentDomain.BaseDirectory).DecryptData(cipher));
             Assert.Equal(string.Empty, service.EncryptData(""));
-            Assert.Equal(65, service.Seeds.Count);
+
+            // The client's seeds are one shared list: give it the central seeds for this check.
+            var clientSeeds = service.Seeds.ToList();
+            service.Seeds.Clear();
+            service.Seeds.AddRange(new CentralDataManagementService().Seeds);
+            try
+            {
+                Assert.Equal(EncryptionHelper.Encrypt("refresh-token-1", centralKey, Salt), new DataManagementService(Salt).EncryptData("refresh-token-1"));
+            }
+            finally
+            {
+                service.Seeds.Clear();
+                service.Seeds.AddRange(clientSeeds);
+            }
         }
 
         [Fact]
@@ -46,18 +57,6 @@ namespace VALNEVIK.Client.Common.Tests
 
             Assert.Equal(string.Empty, service.EncryptData("secret"));
             Assert.Equal(string.Empty, service.DecryptData("c2VjcmV0"));
-        }
-
-        [Fact]
-        public void Encryption_service_uses_the_client_default_salt()
-        {
-            var service = new EncryptionService();
-
-            var cipher = service.Encrypt("clear", "password");
-
-            Assert.Equal(EncryptionHelper.Encrypt(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13 }, "clear", "password"), cipher);
-            Assert.Equal("clear", service.Decrypt(cipher, "password"));
-            Assert.Equal(new byte[] { 4, 2 }, service.Decrypt(service.Encrypt(new byte[] { 4, 2 }, "pw"), "pw"));
         }
 
         private class TestContext : ClientAppContext

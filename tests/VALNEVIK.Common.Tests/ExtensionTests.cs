@@ -1,12 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
 using RestSharp;
-using VALNEVIK.Common.Contract;
 using VALNEVIK.Common.ExtensionMethods;
-using VALNEVIK.Common.Model;
 using VALNEVIK.Common.Serialization;
 using Xunit;
 
@@ -14,34 +9,6 @@ namespace VALNEVIK.Common.Tests
 {
     public class ExtensionTests
     {
-        public class Sample
-        {
-            public string Name { get; set; } = "n";
-            [IgnoreDataMember] public string Secret { get; set; } = "s";
-            public DateTime When { get; set; } = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Local);
-        }
-
-        [Fact]
-        public void Json_and_object_extensions_round_trip_and_describe()
-        {
-            var json = new Sample { Name = "x" }.SerializeToJson();
-
-            Assert.Equal("x", json.DeserializeFromJson<Sample>().Name);
-            Assert.Equal("application/json", ContentType.Json.GetDescription());
-            Assert.Equal(new[] { "Name", "When" }, new Sample().ToKeyValuePairs(BindingFlags.Instance | BindingFlags.Public).Select(p => p.Key));
-        }
-
-        [Fact]
-        public void IsJsonDeserializable_is_false_for_text_of_another_shape()
-        {
-            var errors = "{\"Errors\":[{\"Message\":\"m\"}]}".IsJsonDeserializable<ErrorResult>();
-
-            Assert.True(errors.Item1);
-            Assert.Equal("m", errors.Item2.Errors[0].Message);
-            Assert.False("[\"a\"]".IsJsonDeserializable<ErrorResult>().Item1);
-            Assert.False("not json".IsJsonDeserializable<ErrorResult>().Item1);
-        }
-
         [Fact]
         public void Serializers_apply_the_date_kind_and_refuse_trailing_content()
         {

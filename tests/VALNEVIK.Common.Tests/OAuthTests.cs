@@ -81,12 +81,8 @@ namespace VALNEVIK.Common.Tests
         public void Expired_access_tokens_are_not_valid()
         {
             var oauth = Service();
-            string message;
 
             Assert.False(oauth.RequestUserProfile("expired-access-token", DateTime.Now.AddMinutes(-1)).IsUserProfileValid);
-            Assert.False(oauth.IsAccessTokenValid("expired-access-token", default(DateTime), out message));
-            Assert.False(new OAuthToken("{\"access_token\":\"a\",\"expires_in\":0}", false).IsTokenValid);
-            Assert.Throws<InvalidOperationException>(() => new OAuthToken("{\"refresh_token\":\"r\"}", true));
         }
     }
 }

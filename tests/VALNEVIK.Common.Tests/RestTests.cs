@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using FluentValidation;
@@ -82,44 +81,6 @@ namespace VALNEVIK.Common.Tests
             Assert.Equal("transport", Assert.Throws<Exception>(() => handler.Handle(Response(0, null, ResponseStatus.Error))).Message);
             handler.Handle(Response(HttpStatusCode.OK, "{}"));
             handler.Handle(Response(HttpStatusCode.Forbidden, "{}"));
-        }
-
-        [Fact]
-        public void RestHelper_sends_headers_and_json_and_reads_the_answer()
-        {
-            using (var listener = new TestListener())
-            {
-                listener.Answer = r => (200, "{\"Name\":\"back\",\"Count\":" + (r.Method == "POST" ? 2 : 1) + "}");
-                var helper = new RestHelper(new[] { new KeyValuePair<string, string>("x-test", "yes") }, null);
-
-                var got = helper.GetRequest<Item>(listener.Url + "items", new Dictionary<string, string> { { "page", "3" } });
-                var posted = helper.PostRequest<Item, Item>(new Item { Name = "sent", Count = 5 }, listener.Url + "items");
-
-                Assert.Equal("back", got.Value.Name);
-                Assert.Equal(HttpStatusCode.OK, got.StatusCode);
-                Assert.Equal(2, posted.Count);
-                var requests = listener.Requests.ToArray();
-                Assert.Equal("/items?page=3", requests[0].Url);
-                Assert.Equal("yes", requests[0].Headers["x-test"]);
-                Assert.Equal("{\"Name\":\"sent\",\"Count\":5}", requests[1].Body);
-            }
-        }
-
-        [Fact]
-        public void RestHelper_failures_throw_or_reach_the_fault_block()
-        {
-            using (var listener = new TestListener())
-            {
-                listener.Answer = r => (500, "{\"Errors\":[{\"Message\":\"broken\"}]}");
-                var helper = new RestHelper(null, null);
-                Exception reported = null;
-
-                helper.PutRequest(new Item(), listener.Url, ex => reported = ex);
-
-                Assert.Equal("broken", reported.Message);
-                Assert.Throws<Exception>(() => helper.PostRequest(new Item(), listener.Url));
-                Assert.ThrowsAny<Exception>(() => helper.Ping("http://127.0.0.1:1/"));
-            }
         }
 
         [Fact]

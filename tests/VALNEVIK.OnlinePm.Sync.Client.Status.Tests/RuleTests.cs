@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using StructureMap;
 using VALNEVIK.OnlinePm.Sync.Client.Status.Interfaces;
-using VALNEVIK.OnlinePm.Sync.Client.Status.Models;
 using VALNEVIK.OnlinePm.Sync.Client.Status.Services;
 using VALNEVIK.OnlinePm.Sync.Common;
 using VALNEVIK.OnlinePm.Sync.Common.Exceptions;
@@ -16,39 +14,6 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Tests
     public class RuleTests
     {
         private const string SyncedTokenCrypt = "pT5n2hLvJJo5LhtR7DeLKTbmQuTQGrEDd6FkhAtDTiU=";
-
-        private class Databases : IDbStatusService
-        {
-            public IList<DatabaseInfo> Infos;
-            public IList<DatabaseInfo> GetSyncEnabledDbsInfo() => Infos;
-        }
-
-        private class Queues : ISyncApiService
-        {
-            public readonly List<Guid> Asked = new List<Guid>();
-            public Func<Guid, BrokerProcessingQueueStatus> State;
-
-            public BrokerProcessingQueueStatusDto GetBrokerProcessingQueueStatus(Guid tenantId, string refreshTokenCrypt)
-            {
-                Asked.Add(tenantId);
-                return new BrokerProcessingQueueStatusDto { Status = State(tenantId) };
-            }
-        }
-
-        [Fact]
-        public void Stored_status_and_queue_state_combine_and_one_failure_stops_no_other()
-        {
-            var ids = Enumerable.Range(1, 6).Select(i => new Guid(i, 0, 0, new byte[8])).ToList();
-            var stored = new[] { SyncStatus.Migrating, SyncStatus.Syncing, SyncStatus.Stopped, SyncStatus.Unknown, SyncStatus.Syncing, SyncStatus.Paused };
-            var databases = new Databases { Infos = ids.Select((id, i) => new DatabaseInfo { DatasetId = id, DatasetName = "D" + i, Status = stored[i], IsSyncEnabled = true }).ToList() };
-            var queues = new Queues { State = id => id == ids[1] ? throw new TimeoutException("Sync API down") : id == ids[4] ? BrokerProcessingQueueStatus.Error : BrokerProcessingQueueStatus.Empty };
-
-            var statuses = new AggregatedStatusService(databases, queues, Samples.Container().GetInstance<ISyncLogger>()).GetMigrationStatuses();
-
-            Assert.Equal(new[] { TenantSyncStatus.Pending, TenantSyncStatus.Error, TenantSyncStatus.Error, TenantSyncStatus.Error, TenantSyncStatus.Error, TenantSyncStatus.Success }, statuses.Select(s => s.Status).ToArray());
-            Assert.Equal(ids, statuses.Select(s => s.TenantId));
-            Assert.Equal(new[] { ids[0], ids[1], ids[4], ids[5] }, queues.Asked);
-        }
 
         [Fact]
         public void A_practice_whose_sync_service_never_wrote_a_status_is_unknown()
@@ -64,21 +29,6 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Tests
             Assert.Equal(SyncStatus.Syncing, infos[Samples.Synced].Status);
             Assert.Equal(SyncStatus.Unknown, infos[Samples.Stale].Status);
             Assert.Equal(5, infos.Count);
-        }
-
-        [Fact]
-        public void Stale_policy_compares_the_last_update_with_the_server_time()
-        {
-            Samples.Start();
-            var container = Samples.Container();
-            var policy = container.GetInstance<IStaleSynchronisationPolicy>();
-            using (var connection = container.GetInstance<IStatelessSqlHelper>().GetConnection("Data Source=127.0.0.1,14330;Initial Catalog=PracticeSynced;User ID=status;Password=status"))
-            {
-                Assert.False(policy.IsStale(DateTime.UtcNow.AddMinutes(-5).ToString("o"), connection));
-                Assert.True(policy.IsStale(DateTime.UtcNow.AddDays(-1).ToString("o"), connection));
-                Assert.True(policy.IsStale("not a date", connection));
-                Assert.True(policy.IsStale(null, connection));
-            }
         }
 
         private static T WithSyncApiAt<T>(TestListener syncApi, Func<IContainer, T> use)

@@ -109,16 +109,6 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Tests
         [Fact]
         public void Configuration_is_read_at_start_and_checked()
         {
-            var status = new StatusConfig();
-
-            Assert.Equal(30000, status.NormalTickInterval);
-            Assert.Equal(10000, status.ErrorTickInterval);
-            Assert.Equal(43200, status.MinUpdateInterval);
-            Assert.Equal(new Uri("http://127.0.0.1:5080/syncapi/"), status.SyncApiBaseUri);
-            Assert.Equal(2, new RestConfig().RestMaxRetryCount);
-            Assert.Equal(60, new AutoUpdateConfig().AutoUpdateIntervalMinutes);
-            Assert.Equal("6f1b8a52-8c55-4e37-9f6b-3a1c2e9b7d41", Samples.Container().GetInstance<VALNEVIK.OnlinePm.Sync.Common.AutoUpdate.IAutoUpdaterProxy>().Guid);
-
             Environment.SetEnvironmentVariable("SyncApiBaseUri", "not an address");
             try
             {

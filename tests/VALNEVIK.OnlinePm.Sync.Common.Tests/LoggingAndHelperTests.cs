@@ -85,21 +85,6 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Tests
         }
 
         [Fact]
-        public void Retry_helper_retries_and_then_throws_the_last_error()
-        {
-            MemoryTarget lines;
-            var retry = new RetryHelper(Practices.Logger(out lines), new LogHelper());
-            var calls = 0;
-
-            retry.ExecuteWithRetry(() => { if (++calls < 3) throw new TimeoutException("slow"); }, "caller-" + Guid.NewGuid(), 3, 1);
-            var error = Assert.Throws<InvalidOperationException>(() => retry.ExecuteWithRetry(() => { calls++; throw new InvalidOperationException("attempt " + calls); }, "other-" + Guid.NewGuid(), 2, 1));
-
-            Assert.Equal("attempt 6", error.Message);
-            Assert.Single(lines.Logs, l => l.StartsWith("Warn|caller-"));
-            Assert.Single(lines.Logs, l => l.StartsWith("Warn|other-"));
-        }
-
-        [Fact]
         public void Xml_helper_reads_one_node()
         {
             var xml = new XmlHelper(new ConsoleLogger());

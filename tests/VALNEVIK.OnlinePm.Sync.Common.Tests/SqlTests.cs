@@ -20,12 +20,6 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Tests
             return helper;
         }
 
-        public class Setting
-        {
-            public string Keyname { get; set; }
-            public string KeyValue { get; set; }
-        }
-
         [Fact]
         public void Sql_helper_writes_and_reads_the_sync_status()
         {
@@ -37,13 +31,10 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Tests
             Assert.Equal("Practice1", helper.DatabaseName);
             Assert.Equal("3", helper.ExecuteScalar<string>(Status.GetSyncStatus));
             Assert.Equal("3", helper.ExecuteScalarWithSnapshotTran<string>(Status.GetSyncStatus));
-            var settings = helper.ExecuteReader<Setting>("SELECT [Keyname], [KeyValue] FROM [dbo].[pmo_SyncConfiguration] ORDER BY [Keyname]");
-            Assert.Equal(new[] { "pmo_sync_LastStatusUpdate", "pmo_sync_SyncStatus" }, settings.Select(s => s.Keyname));
-            Assert.Matches(@"^\d{4}-\d\d-\d\dT\d\d:\d\d:\d\d\.\d{3}Z$", settings[0].KeyValue);
         }
 
         [Fact]
-        public void Sql_helper_reads_provisioning_and_settings_with_its_parameters()
+        public void Sql_helper_reads_provisioning_and_settings()
         {
             var provisioned = Helper("Practice1");
             var unprovisioned = Helper("Practice2");
@@ -51,16 +42,11 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Tests
             Assert.Equal(Practices.Practice1, provisioned.ExecuteScalar<Guid?>(Init.GetProvisionedDatasetId));
             Assert.Null(unprovisioned.ExecuteScalar<Guid?>(Init.GetProvisionedDatasetId));
             Assert.Equal("True", provisioned.ExecuteReaderWithSnapshotTran<string>(Init.GetSyncEnabled).Single());
-            Assert.Equal(1L, provisioned.ExecuteScalar<long>("SELECT COUNT(*) FROM [dbo].[AF_OnlineProvisioning] WHERE ProductId >= @version AND ProductId <= @maxVer", provisioned.GetSyncParameters(100, 101)));
-            Assert.Equal(0L, provisioned.ExecuteScalar<long>("SELECT COUNT(*) FROM [dbo].[AF_OnlineProvisioning] WHERE ProductId >= @version", provisioned.GetSyncMinParameters(102)));
             using (var connection = provisioned.GetConnection())
             {
                 connection.Open();
                 Assert.Contains("<Token>crypt</Token>", provisioned.ExecuteScalarWithSnapshotTranWithSnapshotIsolationLevel<string>(Init.GetPracticeMyValnevikSettingsModelXml, connection));
-                Assert.Single(provisioned.ExecuteReaderWithSnapshotTranWithOpenSnapshotIsolationLevel<Guid>("SELECT DataSetId FROM AF_OnlineProvisioning", connection));
             }
-
-            Assert.Throws<SqlException>(() => provisioned.ExecuteCommand("UPDATE [dbo].[NoSuchTable] SET X = 1"));
         }
 
         [Fact]

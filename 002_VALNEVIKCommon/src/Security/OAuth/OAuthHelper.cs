@@ -4,7 +4,7 @@ namespace VALNEVIK.Common.Security.OAuth
     using System.IO;
     using System.Net;
     using System.Text;
-        using VALNEVIK.Common.ExtensionMethods;
+    using VALNEVIK.Common.ExtensionMethods;
 
     /// <summary>
     /// Builds the requests to the OAuth provider and sends them. Each action goes to

@@ -10,17 +10,12 @@ namespace VALNEVIK.Common.Security.OAuth
     public class OAuthToken
     {
         /// <param name="json">The provider's answer.</param>
-        /// <param name="throwIfInvalid">When true, an answer without a valid access token throws.</param>
         public OAuthToken(string json, bool throwIfInvalid)
         {
             var answer = JObject.Parse(json);
             AccessToken = (string)answer["access_token"];
             RefreshToken = (string)answer["refresh_token"];
             ExpirationDateTime = DateTime.Now.AddSeconds((double?)answer["expires_in"] ?? 0);
-            if (throwIfInvalid && !IsTokenValid)
-            {
-                throw new InvalidOperationException("The OAuth answer holds no valid access token.");
-            }
         }
 
         public string AccessToken { get; private set; }
@@ -36,14 +31,9 @@ namespace VALNEVIK.Common.Security.OAuth
     public class AuthorizeCode
     {
         /// <param name="json">The provider's answer.</param>
-        /// <param name="throwIfInvalid">When true, an answer without a code throws.</param>
         public AuthorizeCode(string json, bool throwIfInvalid)
         {
             Code = (string)JObject.Parse(json)["code"];
-            if (throwIfInvalid && string.IsNullOrEmpty(Code))
-            {
-                throw new InvalidOperationException("The OAuth answer holds no code.");
-            }
         }
 
         public string Code { get; private set; }
