@@ -84,8 +84,15 @@ namespace SyncApi
                 var body = Encoding.UTF8.GetBytes(answer as string ?? JsonConvert.SerializeObject(answer));
                 context.Response.StatusCode = status;
                 context.Response.ContentType = answer is string ? "text/plain" : "application/json";
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
+                try
+                {
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+                catch (IOException)
+                {
+                    // The client went away before its answer was written; serve the next one.
+                }
             }
         }
 
