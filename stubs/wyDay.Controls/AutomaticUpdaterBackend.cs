@@ -3,8 +3,7 @@
 // "AutoUpdateFeed" app setting:
 //   <feed><update guid="..." version="2.0.0.0" package="path/to/update.zip" /></feed>
 // (relative to the program's folder). An update for this GUID newer than the running program's
-// version is available; with an automatic update type its package must exist and be a zip to
-// become ready to install.
+// version is available; its package must exist and be a zip to become ready to install.
 // InstallNow marks closing for install and remembers the version in "<feed>.installed", so that
 // the next AppLoaded reports the update as successful, or failed when another version started.
 using System;
@@ -18,8 +17,7 @@ namespace wyDay.Controls
 {
     public enum UpdateType
     {
-        Automatic,
-        CheckAndDownload
+        Automatic
     }
 
     public enum UpdateStepOn
@@ -106,7 +104,6 @@ namespace wyDay.Controls
             _version = (string)update.Attribute("version");
             UpdateStepOn = UpdateStepOn.UpdateAvailable;
             UpdateAvailable?.Invoke(this, EventArgs.Empty);
-            if (UpdateType != UpdateType.Automatic && UpdateType != UpdateType.CheckAndDownload) return;
 
             var package = Path.Combine(Path.GetDirectoryName(Feed), (string)update.Attribute("package") ?? string.Empty);
             if (!File.Exists(package))

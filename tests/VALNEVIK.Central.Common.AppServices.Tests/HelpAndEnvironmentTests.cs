@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using Microsoft.Win32;
 using VALNEVIK.Central.Common;
 using VALNEVIK.Central.Common.AppServices;
