@@ -9,10 +9,6 @@ using NLog.Targets;
 using VALNEVIK.Central.Common.AppServices;
 using Xunit;
 
-// A test sets MONO_EVENTLOG_TYPE in the process environment, which X11 reads for the forms tests:
-// one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace VALNEVIK.Central.Common.AppServices.Tests
 {
     public class LoggerTests

@@ -3,10 +3,6 @@ using System.IO;
 using System.Linq;
 using StructureMap;
 
-// The tests set and clear SyncApiBaseUri in the process environment, which the program and X11 read:
-// one at a time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace VALNEVIK.OnlinePm.Sync.Client.Status.Tests
 {
     /// <summary>
