@@ -10,12 +10,12 @@ namespace VALNEVIK.Client.Common.Tests
 {
     public class FileConverterTests
     {
-        private static byte[] Package(string partName, params string[] parts)
+        private static byte[] Package(string[] partNames, params string[] parts)
         {
             var stream = new MemoryStream();
             using (var zip = new ZipOutputStream(stream) { IsStreamOwner = false, UseZip64 = UseZip64.Off })
             {
-                var entries = new[] { "[Content_Types].xml", "<Types xmlns='http://schemas.openxmlformats.org/package/2006/content-types'><Default Extension='rels' ContentType='application/vnd.openxmlformats-package.relationships+xml'/><Override PartName='" + partName + "' ContentType='application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml'/></Types>" }.Concat(parts).ToArray();
+                var entries = new[] { "[Content_Types].xml", "<Types xmlns='http://schemas.openxmlformats.org/package/2006/content-types'><Default Extension='rels' ContentType='application/vnd.openxmlformats-package.relationships+xml'/>" + string.Concat(partNames.Select(partName => "<Override PartName='" + partName + "' ContentType='application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml'/>")) + "</Types>" }.Concat(parts).ToArray();
                 for (var i = 0; i < entries.Length; i += 2)
                 {
                     zip.PutNextEntry(new ZipEntry(entries[i]));
@@ -30,7 +30,7 @@ namespace VALNEVIK.Client.Common.Tests
         /// <summary>
         /// A small Word document as Word writes it, its main part named first.
         /// </summary>
-        private static byte[] Docx() => Package("/word/document.xml",
+        private static byte[] Docx() => Package(new[] { "/word/document.xml" },
             "_rels/.rels", "<Relationships xmlns='http://schemas.openxmlformats.org/package/2006/relationships'><Relationship Id='rId1' Type='http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument' Target='word/document.xml'/></Relationships>",
             "word/document.xml", "<w:document xmlns:w='http://schemas.openxmlformats.org/wordprocessingml/2006/main'><w:body><w:p><w:r><w:t>Dear customer, your return is ready.</w:t></w:r></w:p></w:body></w:document>");
 
@@ -43,7 +43,8 @@ namespace VALNEVIK.Client.Common.Tests
 
             Assert.Equal(SourceFileExtension.Docx, detector.GetFileTypeByHeader(new MemoryStream(Docx())));
             Assert.Equal(SourceFileExtension.Doc, detector.GetFileTypeByHeader(new MemoryStream(doc)));
-            Assert.Null(detector.GetFileTypeByHeader(new MemoryStream(Package("/xl/workbook.xml"))));
+            Assert.Equal(SourceFileExtension.Docx, detector.GetFileTypeByHeader(new MemoryStream(Package(new[] { "/docProps/core.xml", "/word/document.xml" }))));
+            Assert.Null(detector.GetFileTypeByHeader(new MemoryStream(Package(new[] { "/xl/workbook.xml" }))));
             Assert.Null(detector.GetFileTypeByHeader(new MemoryStream(Encoding.ASCII.GetBytes("plain text"))));
         }
 

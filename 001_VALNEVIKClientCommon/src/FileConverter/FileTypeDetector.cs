@@ -46,9 +46,8 @@ namespace VALNEVIK.Client.Common.FileConverter
                             doc.Load(contentFile);
                             var nsmgr = new XmlNamespaceManager(doc.NameTable);
                             nsmgr.AddNamespace("ns", "http://schemas.openxmlformats.org/package/2006/content-types");
-                            // Only the first Override PartName is examined; a part name containing
-                            // "word" marks it as Docx.
-                            var node = doc.SelectSingleNode("//ns:Override/@PartName", nsmgr);
+                            // Any Override PartName containing "word" marks it as Docx.
+                            var node = doc.SelectSingleNode("//ns:Override/@PartName[contains(., 'word')]", nsmgr);
                             if (node != null && node.Value.Contains("word"))
                             {
                                 return SourceFileExtension.Docx;

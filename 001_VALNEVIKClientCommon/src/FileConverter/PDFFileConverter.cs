@@ -47,6 +47,8 @@ namespace VALNEVIK.Client.Common.FileConverter
                 throw new Exception(errorMessage);
             }
 
+            // The header check has read from the stream, so the document is read from the start.
+            sourceStream.Position = 0;
             var document = new Document(sourceStream);
             document.Save(destinationStream, SaveFormat.Pdf);
             // Rewinds the output so the caller can read the PDF from the start.
