@@ -38,12 +38,14 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Tests
                 var rowsAfterFirst = form.PnlInfo.Controls.Cast<DatasetStatusControl>().Select(r => r.Message).ToList();
                 var tooltipAfterFirst = form.StatusNotifyIcon.Text;
                 failing.Status = TenantSyncStatus.Pending;
-                form.UpdateForm(new StatusFormModel { TenantStatuses = new[] { synced, failing } });
+                form.UpdateForm(new StatusFormModel { TenantStatuses = new[] { synced, failing, Tenant(Samples.Pending, "Added", TenantSyncStatus.Pending) } });
+                var rows = form.PnlInfo.Controls.Cast<DatasetStatusControl>().ToList();
 
                 Assert.Equal(new[] { "Synced - All contacts synced", "Failing - Sync Error" }, rowsAfterFirst);
                 Assert.Equal("VALNEVIK Contacts Migration - Sync Error: 1", tooltipAfterFirst);
-                Assert.Equal(new[] { "Synced - All contacts synced", "Failing - Syncing..." }, form.PnlInfo.Controls.Cast<DatasetStatusControl>().Select(r => r.Message));
-                Assert.Equal("VALNEVIK Contacts Migration - Syncing: 1", form.StatusNotifyIcon.Text);
+                Assert.Equal(new[] { "Synced - All contacts synced", "Failing - Syncing...", "Added - Syncing..." }, rows.Select(r => r.Message));
+                Assert.Equal(rows[1].Top + rows[1].Height, rows[2].Top);
+                Assert.Equal("VALNEVIK Contacts Migration - Syncing: 2", form.StatusNotifyIcon.Text);
                 Assert.True(form.StatusNotifyIcon.Visible);
                 Assert.False(form.Visible);
 

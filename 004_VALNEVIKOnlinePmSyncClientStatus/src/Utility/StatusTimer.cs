@@ -31,9 +31,11 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Utility
         private void TimerOnTick(object state)
         {
             _logger.Trace("StatusTimer: Tick");
-            if (TickAction != null)
+            // Read once, since Dispose may clear it on another thread.
+            var tickAction = TickAction;
+            if (tickAction != null)
             {
-                TickAction();
+                tickAction();
             }
         }
 

@@ -148,9 +148,9 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Views
 
             if (existing == null) {
                 var newControl = new DatasetStatusControl(status.TenantId, image, imageText);
-                // A new row is placed below the existing ones. For example, with 2 rows in the
-                // panel and index 1, Top moves down by 3 row heights.
-                newControl.Top += (pnlInfo.Controls.Count + index) * newControl.Height;
+                // A new row is placed at its index in the list. For example, a dataset added
+                // third, after 2 rows in the panel, moves down by 2 row heights.
+                newControl.Top += index * newControl.Height;
                 return newControl;
             }
 
