@@ -93,5 +93,49 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Tests
                 practice2.ExecuteCommand("DELETE FROM [dbo].[AF_OnlineProvisioning]");
             }
         }
+
+        [Fact]
+        public void Practice_db_manager_goes_on_while_the_lookup_file_is_unreadable()
+        {
+            MemoryTarget lines;
+            var logger = Practices.Logger(out lines);
+            var cacheUpdated = new ManualResetEventSlim();
+            var newId = Guid.NewGuid();
+            var practice1 = Helper("Practice1");
+            var practice2 = Helper("Practice2");
+            var lookup = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lookup.xml");
+            var lookupAtStart = System.IO.File.ReadAllText(lookup);
+            // After the tick that finds the new id and fails to reload the cache, the timer ticks
+            // again for Practice1, which is still unprovisioned.
+            Func<bool> tickedAfterFailure = () => lines.Logs.ToList().SkipWhile(l => !l.Contains("Newly provisioning dataSetId " + newId))
+                .SkipWhile(l => !l.StartsWith("Error")).Any(l => l.Contains("ProvisioningTimerOnElapsed"));
+            practice1.ExecuteCommand("DELETE FROM [dbo].[AF_OnlineProvisioning]");
+            try
+            {
+                using (var manager = new PracticeDbManager(logger, new SqlHelper()))
+                {
+                    manager.DatabaseCacheUpdated += (sender, e) => cacheUpdated.Set();
+                    manager.Init();
+
+                    System.IO.File.WriteAllText(lookup, lookupAtStart.Replace("Initial Catalog=Practice1", "Initial Catalog Practice1"));
+                    Assert.True(cacheUpdated.Wait(10000));
+                    practice2.ExecuteCommand("INSERT INTO [dbo].[AF_OnlineProvisioning] (DataSetId, ProductId) VALUES (@id, 101)", new SqlParameter("@id", newId));
+                    for (var i = 0; i < 100 && !tickedAfterFailure(); i++) Thread.Sleep(100);
+                    Assert.True(tickedAfterFailure());
+
+                    cacheUpdated.Reset();
+                    System.IO.File.WriteAllText(lookup, lookupAtStart);
+                    Assert.True(cacheUpdated.Wait(10000));
+                    for (var i = 0; i < 50 && !manager.GetDataSetIds().Contains(newId); i++) Thread.Sleep(100);
+                    Assert.Contains(newId, manager.GetDataSetIds());
+                }
+            }
+            finally
+            {
+                System.IO.File.WriteAllText(lookup, lookupAtStart);
+                practice2.ExecuteCommand("DELETE FROM [dbo].[AF_OnlineProvisioning]");
+                practice1.ExecuteCommand("INSERT INTO [dbo].[AF_OnlineProvisioning] (DataSetId, ProductId) VALUES (@id, 101)", new SqlParameter("@id", Practices.Practice1));
+            }
+        }
     }
 }

@@ -209,7 +209,11 @@ namespace VALNEVIK.OnlinePm.Sync.Common.AutoUpdate
 		[ExcludeFromCodeCoverage]
 		public void Dispose()
 		{
-			Dispose(true);
+			// Waits for a running tick, which checks _disposed under the same lock.
+			lock (_autoUpdateTimerLock)
+			{
+				Dispose(true);
+			}
 			GC.SuppressFinalize(this);
 		}
 

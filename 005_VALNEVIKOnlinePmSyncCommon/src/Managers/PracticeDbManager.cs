@@ -157,8 +157,9 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Managers
             }
             catch (Exception ex)
             {
+                // Logged only: an exception thrown out of a timer callback would end the process,
+                // and the timer is restarted below.
                 _logger.Error(ex);
-                throw new PracticeDbManagerException(ex.Message);
             }
 
             if (this.ConnStrings.Any())
@@ -170,14 +171,21 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Managers
         private void StartTimer()
         {
             _logger.Trace("PracticeDbManager: StartTimer");
-            _provisioningTimer.Change(ProvisioningTimerTickInterval, ProvisioningTimerTickInterval);
+            // Dispose releases the timer under the same lock, and may run during a tick.
+            lock (this._connStringLock)
+            {
+                if (_provisioningTimer != null) _provisioningTimer.Change(ProvisioningTimerTickInterval, ProvisioningTimerTickInterval);
+            }
         }
 
         private void StopTimer()
         {
             _logger.Trace("PracticeDbManager: StopTimer");
             // An infinite due time disables the timer, whatever the period is.
-            _provisioningTimer.Change(Timeout.Infinite, ProvisioningTimerTickInterval);
+            lock (this._connStringLock)
+            {
+                if (_provisioningTimer != null) _provisioningTimer.Change(Timeout.Infinite, ProvisioningTimerTickInterval);
+            }
         }
 
         /// <summary>
@@ -287,8 +295,15 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Managers
 
             // The refresh brings back every configured string, including provisioned ones. Their
             // ids are already tracked, so they are not counted again and are taken off the list
-            // once more.
-            RefreshConnectionStrings();
+            // once more. An unreadable file has been logged and keeps the previous strings, since
+            // nothing may be thrown out of the change event.
+            try
+            {
+                RefreshConnectionStrings();
+            }
+            catch (PracticeDbManagerException)
+            {
+            }
             GetProvisionedDataSetId();
 
             if (this.ConnStrings.Any())
@@ -350,11 +365,14 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Managers
 
                 DatabaseCache.LookupFileChanged -= OnLookupFileChanged;
                 
-                if (this._provisioningTimer != null)
+                lock (this._connStringLock)
                 {
-                    this.StopTimer();
-                    this._provisioningTimer.Dispose();
-                    this._provisioningTimer = null;
+                    if (this._provisioningTimer != null)
+                    {
+                        this.StopTimer();
+                        this._provisioningTimer.Dispose();
+                        this._provisioningTimer = null;
+                    }
                 }
             }
 
