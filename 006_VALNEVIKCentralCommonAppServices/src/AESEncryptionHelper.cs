@@ -111,6 +111,8 @@ namespace VALNEVIK.Central.Common.AppServices
             alg.IV = pdb.GetBytes(16);
 
             // Create a CryptoStream through which we are going to be processing our data. 
+            // The input file is closed also when reading, writing or closing the CryptoStream fails.
+            using (fsIn)
             using (var cs = new CryptoStream(fsOut, alg.CreateEncryptor(), CryptoStreamMode.Write))
             {
                 // Then we will read the input file in 4K chunks.
@@ -216,6 +218,8 @@ namespace VALNEVIK.Central.Common.AppServices
             alg.IV = pdb.GetBytes(16);
 
             // Create a CryptoStream through which we are going to be processing our data. 
+            // The input file is closed also when reading, writing or closing the CryptoStream fails.
+            using (fsIn)
             using (var cs = new CryptoStream(fsOut, alg.CreateDecryptor(), CryptoStreamMode.Write))
             {
                 // Then we will read the input file in 4K chunks.

@@ -62,7 +62,7 @@ namespace VALNEVIK.Central.Common.AppServices
             set
             {
                 m_IsCloseIconVisible = value;
-                uiCloseIcon.Visible = m_IsCloseIconVisible;
+                uiCloseIcon.Visible = m_IsCloseIconVisible && m_BrowserState == HelpBrowserState.MaximizedWithValidUrl;
             }
         }
 

@@ -17,9 +17,15 @@ namespace VALNEVIK.Central.Common.AppServices
 		const string HKLM_EVENTLOG_ROOT_KEY = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services\EventLog\";
 		/// <summary>
 		/// Remembers sources already set up in this process so the registry work runs once per
-		/// source; the list is not locked.
+		/// source; it is locked on each use.
 		/// </summary>
 		static List<string> s_SourceList = new List<string>();
+
+		/// <summary>
+		/// The descriptor of a log whose key holds no CustomSD value yet: the default of the
+		/// Application log.
+		/// </summary>
+		const string DEFAULT_LOG_CUSTOM_SD = "O:BAG:SYD:(D;;0xf0007;;;AN)(D;;0xf0007;;;BG)(A;;0xf0007;;;SY)(A;;0x7;;;BA)(A;;0x7;;;SO)(A;;0x3;;;IU)(A;;0x3;;;SU)(A;;0x3;;;S-1-5-3)(A;;0x3;;;S-1-5-33)(A;;0x1;;;S-1-5-32-573)";
 
 		/// <summary>
 		/// Create event log source.
@@ -30,8 +36,9 @@ namespace VALNEVIK.Central.Common.AppServices
 			if (string.IsNullOrEmpty(source)) { throw new ArgumentException("source"); }
 			if (string.IsNullOrEmpty(logName)) { throw new ArgumentException("logName"); }
 
-			if (s_SourceList.Contains(source))
-				return true;
+			lock (s_SourceList)
+				if (s_SourceList.Contains(source))
+					return true;
 
 			string sourcePath = HKLM_EVENTLOG_ROOT_KEY + logName;
 			try
@@ -40,16 +47,18 @@ namespace VALNEVIK.Central.Common.AppServices
 					LogType.CreateEventSource(source, logName);
 
 				// The CustomSD value is read from the log's key, not the source's; a missing key
-				// makes GetValue return null, and the exception is caught below.
-				string fixedPermission = Registry.GetValue(sourcePath, "CustomSD", string.Empty) as string;
+				// makes GetValue return null, and the exception is caught below. A missing value
+				// gives the default descriptor, so a whole descriptor is written back.
+				string fixedPermission = Registry.GetValue(sourcePath, "CustomSD", DEFAULT_LOG_CUSTOM_SD) as string;
 				// Appends an ACE granting authenticated users write access to the log, only if it
 				// is not already present.
 				if (fixedPermission.IndexOf("(A;;0x0002;;;AU)") == -1)
 					fixedPermission += "(A;;0x0002;;;AU)";
 
 				Registry.SetValue(sourcePath, "CustomSD", fixedPermission);//NOTE: MS suggested syntax for allow unauth pon win vista reg key
-				if(!s_SourceList.Contains(source))
-					s_SourceList.Add(source);
+				lock (s_SourceList)
+					if(!s_SourceList.Contains(source))
+						s_SourceList.Add(source);
 			}
 			catch (Exception exp)
 			{
@@ -74,8 +83,9 @@ namespace VALNEVIK.Central.Common.AppServices
 				{
 					// Only sources that exist are deleted; a missing source still returns true.
 					LogType.DeleteEventSource(source);
-					if (s_SourceList.Contains(source))
-						s_SourceList.Remove(source);
+					lock (s_SourceList)
+						if (s_SourceList.Contains(source))
+							s_SourceList.Remove(source);
 				}
 			}
 			catch (Exception exp)

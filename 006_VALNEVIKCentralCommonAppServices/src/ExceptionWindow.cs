@@ -144,13 +144,13 @@ namespace VALNEVIK.Central.Common.AppServices
             }
             catch (Exception e)
             {
-                // If the dialog itself fails, a plain message box shows the exception text
-                // instead.
+                // If the dialog itself fails, a plain message box shows the exception text, or the
+                // message when there is no exception, instead.
                 Logger.Instance.Warning("Error showing ExceptionWindow", e);
 
                 // Something has gone wrong when showing the friendly window. 
                 // Use default message.
-                MessageBox.Show(exception.ToString(), message, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(exception != null ? exception.ToString() : message, message, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
         #endregion

@@ -225,7 +225,7 @@ namespace VALNEVIK.Central.Common.AppServices
 					{
 						System.IO.Stream dataStream = webClient.OpenRead(onlineHelpTextFileUrl.ToString());
 						System.IO.StreamReader reader = new System.IO.StreamReader(dataStream);
-						helpUrl = reader.ReadToEnd();
+						helpUrl = reader.ReadToEnd().Trim();
 					}
 					// Anything that does not parse as an absolute URI, including an empty result
 					// when the text file is missing, falls back to the default URL setting.
@@ -468,8 +468,8 @@ namespace VALNEVIK.Central.Common.AppServices
 		/// <returns>a string value</returns>
 		private static string GetAuIndexFile(HelpParameters helpParameters)
 		{
-			// Compared case-sensitively, so a lower-case "ao" takes the AE branch.
-			if (helpParameters.SegmentationMode == HelpFinder.AoSegment)
+			// Compared on the first two letters in upper case, as BuildHelpPath checks them.
+			if (helpParameters.SegmentationMode.Substring(0, 2).ToUpper() == HelpFinder.AoSegment)
 			{
 				if (helpParameters.HasPm)
 				{

@@ -191,10 +191,7 @@ namespace VALNEVIK.Central.Common.AppServices
 
                 // If a file already exists, and it was not written today then
                 // the file is recreated
-                int intDayTemp = File.GetLastWriteTime(m_FileName).Day;
-                // Only the day of month is compared: a file last written on the 5th of an earlier
-                // month is appended to on the 5th.
-                if (intDayTemp != DateTime.Now.Day)
+                if (File.GetLastWriteTime(m_FileName).Date != DateTime.Now.Date)
                 {
                     m_FileOpenMode = System.IO.FileMode.Create;
                 }

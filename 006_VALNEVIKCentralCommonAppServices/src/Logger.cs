@@ -225,9 +225,11 @@ namespace VALNEVIK.Central.Common.AppServices
         /// </summary>
         public void OnLog(LogEventArgs e)
         {
-            if (Log != null)
+            // Read once, since another thread may detach the last observer.
+            var log = Log;
+            if (log != null)
             {
-                Log(this, e);
+                log(this, e);
             }
         }
         #endregion Protected Standard Pattern

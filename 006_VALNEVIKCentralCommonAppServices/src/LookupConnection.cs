@@ -1,3 +1,5 @@
+using System.Data.Common;
+
 namespace VALNEVIK.Central.Common.AppServices
 {
     /// <summary>
@@ -16,13 +18,14 @@ namespace VALNEVIK.Central.Common.AppServices
                 // set.
                 if (UseWindowsAuthentication)
                 {
-                    return string.Format("Server={0};Database={1};TRUSTED_CONNECTION=TRUE", Server, Database);
+                    return new DbConnectionStringBuilder { { "Server", Server }, { "Database", Database }, { "TRUSTED_CONNECTION", "TRUE" } }.ConnectionString;
                 }
                 // This is built from the separate properties, not ConnectionStringRaw, so
                 // credentials merged in from lookup.bin take effect. Example: server .\SQLEXPRESS,
                 // database DemoDb, user sa, password x give
-                // "Server=.\SQLEXPRESS;Database=DemoDb;User ID=sa;PWD=x".
-                return string.Format("Server={0};Database={1};User ID={2};PWD={3}", Server, Database, UserId, Password);
+                // "Server=.\SQLEXPRESS;Database=DemoDb;User ID=sa;PWD=x". A value holding a
+                // semicolon, an equals sign or a quote is quoted.
+                return new DbConnectionStringBuilder { { "Server", Server }, { "Database", Database }, { "User ID", UserId }, { "PWD", Password } }.ConnectionString;
             }
         }
 

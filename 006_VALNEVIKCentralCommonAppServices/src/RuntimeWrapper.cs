@@ -356,9 +356,9 @@ namespace VALNEVIK.Central.Common.AppServices
             {
                 bool isDeveloperDebug = false;
  
-                // EndsWith here is case-sensitive and includes the trailing backslash, so the
-                // folder must match this spelling exactly.
-                if (ApplicationRootPath.EndsWith("ClientFrameWork\\bin\\Debug\\"))
+                // EndsWith here ignores case, as Windows paths do, and includes the trailing
+                // backslash.
+                if (ApplicationRootPath.EndsWith("ClientFrameWork\\bin\\Debug\\", StringComparison.OrdinalIgnoreCase))
                 {
                     isDeveloperDebug = IsDebugBuild;
                 }

@@ -81,7 +81,10 @@ namespace VALNEVIK.Central.Common.AppServices.Tests
         public void Event_log_observer_writes_entries_except_debug()
         {
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + TempFolder());
-            Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\EventLog\VALNEVIK").Close();
+            using (var log = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\EventLog\VALNEVIK"))
+            {
+                log.DeleteValue("CustomSD", false);
+            }
             var observer = new LogToEventLog();
             Logger.Instance.Attach(observer);
             try
@@ -96,6 +99,9 @@ namespace VALNEVIK.Central.Common.AppServices.Tests
                 Assert.Equal("written as warning", entry.Message);
                 Assert.Equal(EventLogEntryType.Warning, entry.EntryType);
                 Assert.Equal("TestProduct", entry.Source);
+                var customSD = (string)Registry.GetValue(@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services\EventLog\VALNEVIK", "CustomSD", null);
+                Assert.StartsWith("O:BAG:SYD:", customSD);
+                Assert.EndsWith("(A;;0x0002;;;AU)", customSD);
             }
             finally
             {

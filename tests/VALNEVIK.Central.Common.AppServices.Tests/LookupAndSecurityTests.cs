@@ -14,7 +14,7 @@ namespace VALNEVIK.Central.Common.AppServices.Tests
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             var lookupXml = Path.Combine(folder, "Lookup.xml");
             File.WriteAllText(lookupXml, @"<Params>
-  <ConnectionString Key='PRACTICE1' String_Value='Data Source=127.0.0.1,14330;Initial Catalog=Practice1;User ID=sa;Password=pw'><Description>First</Description></ConnectionString>
+  <ConnectionString Key='PRACTICE1' String_Value='Data Source=127.0.0.1,14330;Initial Catalog=Practice1;User ID=sa;Password=""p;w""'><Description>First</Description></ConnectionString>
   <ConnectionString Key='PRACTICE2' String_Value='Data Source=127.0.0.1;Initial Catalog=Practice2;Integrated Security=True' />
   <ConnectionString Key='BROKEN' />
 </Params>");
@@ -25,7 +25,7 @@ namespace VALNEVIK.Central.Common.AppServices.Tests
 
             Assert.Equal(new[] { "PRACTICE1", "PRACTICE2" }, all.Select(c => c.Key));
             Assert.Equal("First", all[0].Description);
-            Assert.Equal("Server=127.0.0.1,14330;Database=Practice1;User ID=sa;PWD=pw", all[0].ConnectionString);
+            Assert.Equal("Server=127.0.0.1,14330;Database=Practice1;User ID=sa;PWD=\"p;w\"", all[0].ConnectionString);
             Assert.Equal("Server=127.0.0.1;Database=Practice2;TRUSTED_CONNECTION=TRUE", second.ConnectionString);
             Assert.Null(manager.ReadLookupConnectionInfo("MISSING"));
         }
