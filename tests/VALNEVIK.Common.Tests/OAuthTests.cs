@@ -56,8 +56,10 @@ namespace VALNEVIK.Common.Tests
             var oauth = Service();
             string message;
             Exception reported = null;
+            Exception refused = null;
 
-            Assert.False(oauth.ConfirmCredentials("practice@example.com", "wrong"));
+            Assert.False(oauth.ConfirmCredentials("practice@example.com", "wrong", ex => refused = ex));
+            Assert.IsType<WebException>(refused);
             Assert.Null(oauth.RefreshAccessToken("unknown-refresh-token", ex => reported = ex));
             Assert.Equal(HttpStatusCode.BadRequest, ((HttpWebResponse)((WebException)reported).Response).StatusCode);
             Assert.False(oauth.IsAccessTokenValid("unknown-access-token", default(DateTime), out message));

@@ -49,13 +49,14 @@ namespace VALNEVIK.Common.Security.OAuth
         /// <returns>True if login and password belong to a valid VALNEVIK account, otherwise False</returns>
         public bool ConfirmCredentials(string login, string password, Action<Exception> faultBlock = null)
         {
-            // AuthenticateUser is called without faultBlock, so its own failures come back as null
-            // rather than reaching the faultBlock given here.
+            // AuthenticateUser is given the faultBlock, so a failed server call or response reaches
+            // it there and comes back as null.
             try
             {
                 // Call to OAuth for authentication
                 var tokenResult = AuthenticateUser(login,
-                                                   password);
+                                                   password,
+                                                   faultBlock);
                 // A null token means either the credentials failed the format check or the server
                 // call failed; both give false.
                 return tokenResult != null && tokenResult.IsTokenValid;
