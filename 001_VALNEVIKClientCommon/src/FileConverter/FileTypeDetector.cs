@@ -48,7 +48,7 @@ namespace VALNEVIK.Client.Common.FileConverter
                             nsmgr.AddNamespace("ns", "http://schemas.openxmlformats.org/package/2006/content-types");
                             // Any Override PartName containing "word" marks it as Docx.
                             var node = doc.SelectSingleNode("//ns:Override/@PartName[contains(., 'word')]", nsmgr);
-                            if (node != null && node.Value.Contains("word"))
+                            if (node != null)
                             {
                                 return SourceFileExtension.Docx;
                             }
