@@ -7,10 +7,10 @@ namespace VALNEVIK.Client.Common
     {
         public bool CheckInternetConnection()
         {
-            int description;
+            int flags;
             // Short-circuits, so the websites are pinged only when wininet reports a connection;
             // the returned state flags are not used.
-            return InternetGetConnectedState(out description, 0) && GetOnlineStatus();
+            return InternetGetConnectedState(out flags, 0) && GetOnlineStatus();
         }
 
         private bool GetOnlineStatus()
@@ -27,6 +27,6 @@ namespace VALNEVIK.Client.Common
         /// </summary>
         [DllImport("wininet.dll", CharSet = CharSet.Auto)]
         [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool InternetGetConnectedState(out int description, int reservedValue);
+        private static extern bool InternetGetConnectedState(out int flags, int reservedValue);
     }
 }

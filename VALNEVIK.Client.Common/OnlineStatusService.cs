@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -21,17 +20,15 @@ namespace VALNEVIK.Client.Common
         public void PingAsync()
         {
             var endpoints = new List<string> { "http://www.microsoft.com/", "http://www.google.com/" };
-            Func<IEnumerable<KeyValuePair<string, bool>>> pingTask = () => _pingService.CheckUriAvailability(endpoints);
-
-            var endpointStatuses = pingTask().ToList();
+            var endpointStatuses = _pingService.CheckUriAvailability(endpoints).ToList();
 
             // An empty result means nothing could be checked, so it is treated as offline (Red).
             if (endpointStatuses.Count>0)
             {
                 // All failed gives Red, all succeeded gives Green, a mix gives Amber; for example,
                 // 1 of 2 reachable is Amber.
-                if (endpointStatuses.FindAll(x => x.Value == false).Count == endpoints.Count) { OnlineStatus = PingResult.Red; return; };
-                if (endpointStatuses.FindAll(x => x.Value).Count == endpoints.Count) { OnlineStatus = PingResult.Green; return; };
+                if (endpointStatuses.FindAll(x => x.Value == false).Count == endpoints.Count) { OnlineStatus = PingResult.Red; return; }
+                if (endpointStatuses.FindAll(x => x.Value).Count == endpoints.Count) { OnlineStatus = PingResult.Green; return; }
                 OnlineStatus = PingResult.Amber;
                 return;
             }

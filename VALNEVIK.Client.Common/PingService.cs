@@ -44,8 +44,7 @@ namespace VALNEVIK.Client.Common
                  try
                  {
                      var headerKeyValues = Enumerable.Empty<KeyValuePair<string, string>>();
-                     var rr = new RestHelper(headerKeyValues, null);
-                     rr.Ping(uri);
+                     new RestHelper(headerKeyValues, null).Ping(uri);
                      status = true;
 
                  }

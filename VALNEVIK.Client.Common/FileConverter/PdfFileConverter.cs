@@ -27,7 +27,6 @@ namespace VALNEVIK.Client.Common.FileConverter
         public PdfFileConverter()
         {
             SetLicense();
-            _fileTypeDetector = new FileTypeDetector();
         }
 
         private void SetLicense()
