@@ -1,8 +1,7 @@
 namespace VALNEVIK.Common
 {
     /// <summary>
-    /// Header names shared by the services. DevKey has the same value as the dev key header in
-    /// PracticeLedgerCloudFileAuthenticator.
+    /// Header names shared by the services.
     /// </summary>
     public static class HeaderTokens
     {
@@ -12,10 +11,6 @@ namespace VALNEVIK.Common
         public const string PracticeCodeKey = "x-myobapi-practicecode";
         public const string PracticeNameKey = "x-myobapi-practicename";
         public const string DatasetKey = "x-myobapi-dataset";
-        /// <summary>
-        /// Keep this equal to DevKeyHeader in PracticeLedgerCloudFileAuthenticator, or the two
-        /// would send different headers.
-        /// </summary>
         public const string DevKey = "x-myobapi-key";
         public const string ProductId = "x-myobapi-productid";
         public const string IsServiceAccount = "x-myobapi-isserviceaccount";

@@ -68,7 +68,7 @@ namespace VALNEVIK.Common.ExtensionMethods
             {
                 // Only the constructor's exceptions are used to reject the address; the object
                 // itself is not used.
-                var addr = new MailAddress(emailAddress);
+                new MailAddress(emailAddress);
                 return true;
             }
             catch (System.ArgumentException)

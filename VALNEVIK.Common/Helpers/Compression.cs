@@ -3,7 +3,6 @@ namespace VALNEVIK.Common.Helpers
     using System;
     using System.IO;
     using System.IO.Compression;
-    using System.Linq;
 
     /// <summary>
     /// Provides compression and uncompression helper methods
@@ -58,8 +57,7 @@ namespace VALNEVIK.Common.Helpers
             }
 
             var compressedData = GetCompressedData(data);
-            var compressedBase64Data = Convert.ToBase64String(compressedData.ToArray());
-            return compressedBase64Data;
+            return Convert.ToBase64String(compressedData);
         }
 
         /// <summary>
@@ -79,12 +77,12 @@ namespace VALNEVIK.Common.Helpers
                         // The stream is read in chunks until Read returns 0, so output of any
                         // length is copied in full.
                         byte[] buffer = new byte[1024];
-                        int incrementalPosition;
-                        while ((incrementalPosition = decompressionStream.Read(buffer, 0, buffer.Length)) != 0)
+                        int bytesRead;
+                        while ((bytesRead = decompressionStream.Read(buffer, 0, buffer.Length)) != 0)
                         {
                             // ReSharper disable once AssignNullToNotNullAttribute
                             // ReSharper disable once PossibleNullReferenceException
-                            uncompressedStream.Write(buffer, 0, incrementalPosition);
+                            uncompressedStream.Write(buffer, 0, bytesRead);
                         }
 
                         decompressionStream.Flush();
@@ -116,9 +114,8 @@ namespace VALNEVIK.Common.Helpers
                 throw new ArgumentNullException(nameof(base64));
             }
 
-            var data = System.Convert.FromBase64String(base64);
-            var uncompressedData = GetUncompressedData(data);
-            return uncompressedData.ToArray();
+            var data = Convert.FromBase64String(base64);
+            return GetUncompressedData(data);
         }
     }
 }

@@ -53,12 +53,12 @@ namespace VALNEVIK.Common.Helpers
         {
             string content = response.Content;
 
-            System.Monads.Tuple<bool, ErrorResult> isDesrialized = content.IsJsonDeserializable<ErrorResult>();
+            System.Monads.Tuple<bool, ErrorResult> deserializationResult = content.IsJsonDeserializable<ErrorResult>();
 
-            if (isDesrialized.Item1)
+            if (deserializationResult.Item1)
             {
                 // With returns null when Errors is empty, so the message may be null.
-                string errorMessage = isDesrialized.Item2.Errors.FirstOrDefault().With(e => e.Message);
+                string errorMessage = deserializationResult.Item2.Errors.FirstOrDefault().With(e => e.Message);
                 var exception = new Exception(errorMessage);
                 exception.Data.Clear();
                 exception.Data.Add(response.ResponseStatus, response.StatusCode);

@@ -14,13 +14,13 @@ namespace VALNEVIK.Common.Helpers
     {
         private readonly IRestHelper _restHelper;
         private readonly ISyncPolicy _idempotentPolicy;
-        private readonly ISyncPolicy _nonidempotentPolicy;
+        private readonly ISyncPolicy _nonIdempotentPolicy;
 
         public RetriableRestHelper(IRestHelper restHelper, ISyncPolicy idempotentPolicy, ISyncPolicy nonIdempotentPolicy)
         {
             _restHelper = restHelper;
             _idempotentPolicy = idempotentPolicy;
-            _nonidempotentPolicy = nonIdempotentPolicy;
+            _nonIdempotentPolicy = nonIdempotentPolicy;
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace VALNEVIK.Common.Helpers
         {
             // DELETE goes under the non-idempotent policy, so it gets that policy's behaviour even
             // though DELETE is usually safe to repeat.
-            _nonidempotentPolicy.Execute(() => _restHelper.DeleteRequest(url));
+            _nonIdempotentPolicy.Execute(() => _restHelper.DeleteRequest(url));
         }
 
         public TReturn GetRequest<TReturn>(string url, object input = null) where TReturn : new()
@@ -52,22 +52,22 @@ namespace VALNEVIK.Common.Helpers
 
         public TReturn PostRequest<TReturn, TInput>(TInput input, string url) where TReturn : new()
         {
-            return _nonidempotentPolicy.Execute(() => _restHelper.PostRequest<TReturn, TInput>(input, url));
+            return _nonIdempotentPolicy.Execute(() => _restHelper.PostRequest<TReturn, TInput>(input, url));
         }
 
         public GenericResponse<TReturn> PostRequest<TReturn, TInput>(string actionUrl, TInput input)
         {
-            return _nonidempotentPolicy.Execute(() => _restHelper.PostRequest<TReturn, TInput>(actionUrl, input));
+            return _nonIdempotentPolicy.Execute(() => _restHelper.PostRequest<TReturn, TInput>(actionUrl, input));
         }
 
         public void PostRequest<TInput>(TInput input, string url, Action<Exception> faultBlock = null)
         {
-            _nonidempotentPolicy.Execute(() => _restHelper.PostRequest(input, url, faultBlock));
+            _nonIdempotentPolicy.Execute(() => _restHelper.PostRequest(input, url, faultBlock));
         }
 
-        public TReturn PutRequest<TReturn, TInput>(TInput input, string inputinfo) where TReturn : new()
+        public TReturn PutRequest<TReturn, TInput>(TInput input, string url) where TReturn : new()
         {
-            return _idempotentPolicy.Execute(() => _restHelper.PutRequest<TReturn,TInput>(input, inputinfo));
+            return _idempotentPolicy.Execute(() => _restHelper.PutRequest<TReturn,TInput>(input, url));
         }
 
         public void PutRequest<TInput>(TInput input, string url, Action<Exception> faultBlock = null)

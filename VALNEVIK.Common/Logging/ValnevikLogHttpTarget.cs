@@ -101,7 +101,7 @@ namespace VALNEVIK.Common.Logging
             request.AddParameter(new Parameter(ContentType.Json.GetDescription(),
                 new KeyValuePair<string, string[]>(QueueName, new[] { logMessage }).SerializeToJson(),
                 ParameterType.RequestBody));
-            request.AddHeader("x-myobapi-key", DevKey);
+            request.AddHeader(HeaderTokens.DevKey, DevKey);
 
             return request;
         }

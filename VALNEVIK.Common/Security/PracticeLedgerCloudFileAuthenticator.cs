@@ -25,7 +25,7 @@ namespace VALNEVIK.Common.Security
 
         private const string AuthorizationHeader = "Authorization";
         private const string PracticeIdHeader = "X-VALNEVIK-CASHBOOK-CLIENT-ID";
-        private const string DevKeyHeader = "x-myobapi-key";
+        private const string DevKeyHeader = HeaderTokens.DevKey;
         private const string ContentType = "Content-Type";
         private const string ContentValue = "application/json";
         private const string Accept = "Accept";

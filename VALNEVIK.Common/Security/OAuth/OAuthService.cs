@@ -90,8 +90,8 @@ namespace VALNEVIK.Common.Security.OAuth
                 {
 
                     var request = _oAuthHelper.BuildRequest(ActionType.authorize, null, login, password);
-                    string respond = _oAuthHelper.CallOAuthProvider(request);
-                    var tokens = new OAuthToken(respond, false);
+                    string response = _oAuthHelper.CallOAuthProvider(request);
+                    var tokens = new OAuthToken(response, false);
                     return tokens;
                 }
 
@@ -121,8 +121,8 @@ namespace VALNEVIK.Common.Security.OAuth
                 // A refresh goes out as an authorize request with the refresh token in the token
                 // slot and no login or password.
                 var request = _oAuthHelper.BuildRequest(ActionType.authorize, refreshToken, null, null);
-                string respond = _oAuthHelper.CallOAuthProvider(request);
-                var newToken = new OAuthToken(respond, false);
+                string response = _oAuthHelper.CallOAuthProvider(request);
+                var newToken = new OAuthToken(response, false);
                 return newToken;
             }
             catch (Exception ex)
@@ -176,11 +176,11 @@ namespace VALNEVIK.Common.Security.OAuth
                 if (oauthtoken != null)
                 {
                     var request = _oAuthHelper.BuildRequest(ActionType.revoke, oauthtoken.RefreshToken, null, null);
-                    string respond = _oAuthHelper.CallOAuthProvider(request);
+                    string response = _oAuthHelper.CallOAuthProvider(request);
 
                     // Success is judged only by the response text containing "OK" somewhere, which
                     // is what HttpStatusCode.OK.ToString() gives.
-                    return  respond.Contains(HttpStatusCode.OK.ToString());
+                    return  response.Contains(HttpStatusCode.OK.ToString());
                 }
 
                 return true;// return true if nothing to revoke.
@@ -248,9 +248,9 @@ namespace VALNEVIK.Common.Security.OAuth
                 // Call to OAuth for OAuth Exchange Code
                 var request = _oAuthHelper.BuildRequestForExchangeToken(info);
 
-                string respond = _oAuthHelper.CallOAuthProvider(request);
+                string response = _oAuthHelper.CallOAuthProvider(request);
 
-                var authorizeCode = new AuthorizeCode(respond, false);
+                var authorizeCode = new AuthorizeCode(response, false);
                 return authorizeCode;
             }
             catch (Exception ex)
@@ -274,8 +274,8 @@ namespace VALNEVIK.Common.Security.OAuth
             {
                 // Call to OAuth Exchange Authentication code
                 var request = _oAuthHelper.BuildRequestForAuthenticationExchange(info);
-                string respond = _oAuthHelper.CallOAuthProvider(request);
-                var authenticationCode = new AuthenticationCode(respond, false);
+                string response = _oAuthHelper.CallOAuthProvider(request);
+                var authenticationCode = new AuthenticationCode(response, false);
                 return authenticationCode;
             }
             catch (Exception ex)
@@ -309,7 +309,7 @@ namespace VALNEVIK.Common.Security.OAuth
 
             // Each query value is URL-encoded; frontEnd is inserted exactly as cut from the server
             // address.
-            string singleSignOnUrl = string.Format("{0}/oauth2/AuthorizeExchange/Authorize?client_id={1}&scope={2}&redirect_uri={3}&response_type=code&auth_code={4}",
+            string singleSignOnUrl = string.Format(OAuthConstant.SingleSignOnUrlPattern,
                                     frontEnd,
                                     HttpUtility.UrlEncode(info.DestinationClientId),
                                     HttpUtility.UrlEncode(info.DestinationClientScopes),
