@@ -10,7 +10,7 @@ namespace VALNEVIK.Hubble.SDK.Services
     internal class HubbleService : IHubbleService
     {
         private readonly IHubbleCoreWrapper _hubbleCoreWrapper;
-        private readonly IHubbleConfiguration _tc;
+        private readonly IHubbleConfiguration _hubbleConfiguration;
         private uint _hubbleHandle;
 
         /// <summary>
@@ -73,8 +73,8 @@ namespace VALNEVIK.Hubble.SDK.Services
 
             try
             {
-                var jsonConvert = JsonConvert.SerializeObject(attributes.AttributeDictionary);
-                _hubbleCoreWrapper.HubbleSetCustomAttributesW(_hubbleHandle, jsonConvert);
+                var json = JsonConvert.SerializeObject(attributes.AttributeDictionary);
+                _hubbleCoreWrapper.HubbleSetCustomAttributesW(_hubbleHandle, json);
             }
             catch
             {
@@ -109,9 +109,9 @@ namespace VALNEVIK.Hubble.SDK.Services
                 // members only, which gives {"eventData":[{"metricId":…,"metricValue":…}]}.
                 if (feature is ITrackable)
                 {
-                    var jsonConvert = JsonConvert.SerializeObject(feature);
+                    var json = JsonConvert.SerializeObject(feature);
                     _hubbleCoreWrapper.HubbleTrackMetricW(_hubbleHandle
-                        , feature.FeatureId, feature.Reference, jsonConvert);
+                        , feature.FeatureId, feature.Reference, json);
                 }
                 else
                 {
@@ -126,10 +126,10 @@ namespace VALNEVIK.Hubble.SDK.Services
         }
 
         public HubbleService(IHubbleCoreWrapper hubbleCoreWrapper
-            , IHubbleConfiguration tc)
+            , IHubbleConfiguration hubbleConfiguration)
         {
             _hubbleCoreWrapper = hubbleCoreWrapper;
-            _tc = tc;
+            _hubbleConfiguration = hubbleConfiguration;
         }
 
         /// <summary>
@@ -144,8 +144,8 @@ namespace VALNEVIK.Hubble.SDK.Services
             try
             {
                 _hubbleHandle = _hubbleCoreWrapper.HubbleInitializeW(
-                    _tc.AppIdentifier, _tc.ApiKey, _tc.EnvironmentId, null
-                    , _tc.BuildNumber, _tc.DisplayVersion, _tc.ClientId, null, null);
+                    _hubbleConfiguration.AppIdentifier, _hubbleConfiguration.ApiKey, _hubbleConfiguration.EnvironmentId, null
+                    , _hubbleConfiguration.BuildNumber, _hubbleConfiguration.DisplayVersion, _hubbleConfiguration.ClientId, null, null);
             }
             catch (Exception ex)
             {
