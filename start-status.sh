@@ -4,8 +4,8 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build VALNEVIK.sln -v quiet -nologo
-program=004_VALNEVIKOnlinePmSyncClientStatus/bin/Debug/net48
-samples=004_VALNEVIKOnlinePmSyncClientStatus/SampleData
+program=VALNEVIK.OnlinePm.Sync.Client.Status/bin/Debug/net48
+samples=VALNEVIK.OnlinePm.Sync.Client.Status/SampleData
 mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe 14330 stubs/SqlServer/PracticeSchema.sql "$samples"/Practice*.sql &
 mono stubs/SyncApi/bin/Debug/net48/SyncApi.exe 5080 "$samples/SyncApi.json" &
 trap 'kill $(jobs -p) 2>/dev/null' EXIT

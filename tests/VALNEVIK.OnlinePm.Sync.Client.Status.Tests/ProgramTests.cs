@@ -16,7 +16,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Tests
         public void Program_starts_checks_the_sample_practices_and_keeps_running()
         {
             Samples.Start();
-            var folder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../004_VALNEVIKOnlinePmSyncClientStatus/bin/Debug/net48"));
+            var folder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../VALNEVIK.OnlinePm.Sync.Client.Status/bin/Debug/net48"));
             var log = Path.Combine(folder, "logs", "status.log");
             File.Delete(log);
             var start = new ProcessStartInfo("mono", "VALNEVIK.OnlinePm.Sync.Client.Status.exe") { WorkingDirectory = folder, UseShellExecute = false };
