@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using VALNEVIK.OnlinePm.Sync.Client.Status.Models;
 using VALNEVIK.OnlinePm.Sync.Client.Status.Services;
 using VALNEVIK.OnlinePm.Sync.Client.Status.Views;
 

@@ -83,11 +83,11 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Presenters
             ResumeTimer(tenantStatuses);
         }
 
-        private void ResumeTimer(IEnumerable<TenantStatus> migrationStatuses)
+        private void ResumeTimer(IEnumerable<TenantStatus> tenantStatuses)
         {
             // One tenant in Error is enough for the shorter interval; an empty list counts as no
             // error.
-            if (migrationStatuses.Any(s => s.Status == TenantSyncStatus.Error))
+            if (tenantStatuses.Any(s => s.Status == TenantSyncStatus.Error))
             {
                 _statusTimer.SetInterval(_statusConfig.ErrorTickInterval);
             }

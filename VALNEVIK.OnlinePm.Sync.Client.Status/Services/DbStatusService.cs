@@ -17,7 +17,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Services
     {
         private IPracticeDbManager _practiceDbManager;
         private readonly IDbStatusDao _dbStatusDao;
-        private readonly IStaleSynchronisationPolicy _syncronisationIsStalePolicy;
+        private readonly IStaleSynchronisationPolicy _staleSynchronisationPolicy;
         private readonly IStatelessSqlHelper _statelessSqlHelper;
         private readonly ISyncLogger _logger;
 
@@ -25,13 +25,13 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Services
             IPracticeDbManager practiceDbManager,
             IStatelessSqlHelper statelessSqlHelper,
             IDbStatusDao dbStatusDao,
-            IStaleSynchronisationPolicy syncronisationIsStalePolicy,
+            IStaleSynchronisationPolicy staleSynchronisationPolicy,
             ISyncLogger logger)
         {
             _practiceDbManager = practiceDbManager;
             _statelessSqlHelper = statelessSqlHelper;
             _dbStatusDao = dbStatusDao;
-            _syncronisationIsStalePolicy = syncronisationIsStalePolicy;
+            _staleSynchronisationPolicy = staleSynchronisationPolicy;
             _logger = logger;
         }
 
@@ -103,7 +103,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Services
                 var isSyncServiceInitialised = IsSyncServiceInitialised(statusCheck);
                 // IsStale receives LastUpdate as a string, which is null when the status query
                 // failed.
-                var isSynchronisationStale = _syncronisationIsStalePolicy.IsStale(statusCheck.LastUpdate, connection);
+                var isSynchronisationStale = _staleSynchronisationPolicy.IsStale(statusCheck.LastUpdate, connection);
 
                 if (!isSyncServiceInitialised)
                 {

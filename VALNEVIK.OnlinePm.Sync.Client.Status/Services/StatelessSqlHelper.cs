@@ -20,8 +20,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Services
         {
             // ToList reads every row before returning, so the reader is closed when the list is
             // returned.
-            var results = connection.Query<T>(sql).ToList();
-            return results;
+            return connection.Query<T>(sql).ToList();
         }
     }
 }

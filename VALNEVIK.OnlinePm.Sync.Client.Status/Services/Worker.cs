@@ -18,9 +18,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Services
         /// </summary>
         public IList<TenantStatus> Run()
         {
-            var result = _aggregatedStatusService.GetMigrationStatuses();
-
-            return result;
+            return _aggregatedStatusService.GetMigrationStatuses();
         }
 
     }

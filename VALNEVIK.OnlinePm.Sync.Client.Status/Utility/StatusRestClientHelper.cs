@@ -45,7 +45,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Utility
             // value in place.
             request.AddHeader(TenantIdHeaderName, tenantId.ToString());
             request.AddHeader(AccessTokenHeaderName, _stsTokenHelper.AccessToken.TokenValue);
-            request.AddHeader(SyncClientVersionHeaderName, Assembly.GetExecutingAssembly().GetName().Version.ToString());
+            request.AddHeader(SyncClientVersionHeaderName, SyncClientVersion);
 
             // Add thread specific correlationId when we are doing a request call to the api or sts, used for NLog
             request.AddHeader(RequestIdHeaderName, NLog.MappedDiagnosticsContext.Get("CorrelationId"));
@@ -146,8 +146,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Utility
 
                 //  Since the access token will expire periodically, you need to get a new one when a unauthorised access response is returned.
                 case HttpStatusCode.Unauthorized:
-                    var refreshAccessToken = ExecuteRequestWithRefreshedAccessToken(restClient, request);
-                    return refreshAccessToken;
+                    return ExecuteRequestWithRefreshedAccessToken(restClient, request);
             }
 
             if (!IsHttpStatusCodeSuccess(response.StatusCode))
@@ -181,7 +180,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Utility
         /// </summary>
         private IRestResponse RetryRequest(IRestClient restClient, IRestRequest request)
         {
-            bool IsCorrectResponse;
+            bool isCorrectResponse;
             int retryCount = 0;
             IRestResponse response;
 
@@ -189,12 +188,12 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Utility
             {
                 response = restClient.Execute(request);
 
-                IsCorrectResponse = IsHttpStatusCodeSuccess(response.StatusCode);
+                isCorrectResponse = IsHttpStatusCodeSuccess(response.StatusCode);
 
                 retryCount++;
                 var numberOfRetriesExceed = retryCount > _restConfig.RestMaxRetryCount;
 
-                if (!IsCorrectResponse && numberOfRetriesExceed)
+                if (!isCorrectResponse && numberOfRetriesExceed)
                 {
                     var errorMessage = String.Format("RestClientHelper: RetryRequest: Invalid http response received. ResponseStatus = {0}, StatusCode = {1}, Url = {2}, ErrorMessage = {3}, RequestResource={4}",
                                                      response.ResponseStatus,
@@ -210,7 +209,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Utility
                 var sleepFor = (int)Math.Pow(retryCount + 2, 3) * 1000;   // back off in seconds i.e. (retryCount + 2)^3
                 System.Threading.Thread.Sleep(sleepFor);
 
-            } while (!IsCorrectResponse && retryCount <= _restConfig.RestMaxRetryCount);
+            } while (!isCorrectResponse && retryCount <= _restConfig.RestMaxRetryCount);
 
             return response;
         }

@@ -52,7 +52,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Views
             // above the taskbar.
             var screen = Screen.PrimaryScreen.WorkingArea;
             var vPosition = screen.Bottom - Height;
-            var hPosition = Screen.PrimaryScreen.WorkingArea.Right - Width;
+            var hPosition = screen.Right - Width;
             Location = new Point(hPosition, vPosition);
         }
 
