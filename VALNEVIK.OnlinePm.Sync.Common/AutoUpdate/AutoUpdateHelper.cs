@@ -124,12 +124,12 @@ namespace VALNEVIK.OnlinePm.Sync.Common.AutoUpdate
 
 		private void OnUpdateAvailable(object sender, EventArgs e)
 		{
-			_logger.Info(string.Format("AutoUpdate Update Available"));
+			_logger.Info("AutoUpdate Update Available");
 		}
 
 		private void OnUpToDate(object sender, wyDay.Controls.SuccessArgs e)
 		{
-			_logger.Info(string.Format("AutoUpdate Up To Date"));
+			_logger.Info("AutoUpdate Up To Date");
 
 			if (UpToDate != null)
 			{

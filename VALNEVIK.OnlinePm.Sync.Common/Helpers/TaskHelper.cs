@@ -19,15 +19,15 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Helpers
                 tcs.TrySetResult(true);
                 return tcs.Task;
             }
-            var aTimer = new Timer();
-            aTimer.Elapsed += (obj, args) =>
+            var timer = new Timer();
+            timer.Elapsed += (obj, args) =>
             {
                 tcs.TrySetResult(true);
             };
-            aTimer.Interval = milliseconds;
+            timer.Interval = milliseconds;
             // AutoReset false makes the timer fire once, so the task is completed a single time.
-            aTimer.AutoReset = false;
-            aTimer.Start();
+            timer.AutoReset = false;
+            timer.Start();
             return tcs.Task;
         }
     }

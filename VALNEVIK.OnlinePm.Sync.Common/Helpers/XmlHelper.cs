@@ -56,20 +56,20 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Helpers
                 MaxCharactersFromEntities = 10000000,
                 XmlResolver = null
             };
-            XDocument xEle;
+            XDocument document;
             using (var reader = XmlReader.Create(new StringReader(xml), settings))
             {
-                xEle = XDocument.Load(reader);
+                document = XDocument.Load(reader);
             }
 
-            if (xEle == null)
+            if (document == null)
             {
                 throw new ApplicationException("xml parse failed");
             }
 
             // SingleOrDefault returns null when the tag is absent and throws when it appears more
             // than once, so only one match is accepted.
-            var node = xEle.Descendants(nodeType).SingleOrDefault();
+            var node = document.Descendants(nodeType).SingleOrDefault();
             if (node == null)
             {
                 throw new ApplicationException(nodeType + " element missing or duplicated");
@@ -77,8 +77,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Helpers
 
             // Value joins the text of all child nodes, so nested markup comes back as plain
             // concatenated text.
-            var nodeValue = node.Value;
-            return nodeValue;
+            return node.Value;
         }
     }
 }

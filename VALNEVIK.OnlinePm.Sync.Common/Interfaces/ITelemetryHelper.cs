@@ -10,7 +10,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Interfaces
         /// <summary>
         /// Sends a named event with its measured values.
         /// </summary>
-        void Track(string writeback, string s, List<Metric> metrics);
+        void Track(string feature, string reference, List<Metric> metrics);
         void TrackWriteBackStart(DateTime writeBackLastRun);
         void TrackWriteBackEntity(string entityType, string actionType);
     }

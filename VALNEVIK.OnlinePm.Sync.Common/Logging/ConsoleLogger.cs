@@ -1,6 +1,6 @@
 using VALNEVIK.Common.Logging;
+using VALNEVIK.OnlinePm.Sync.Common.Constants;
 using VALNEVIK.OnlinePm.Sync.Common.Interfaces;
-using VALNEVIK.OnlinePm.Sync.Common.Logging;
 using System;
 using System.Configuration;
 using System.Diagnostics.CodeAnalysis;
@@ -20,7 +20,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Logging
         {
             // A missing or unparsable setting leaves the flag false, so trace output stays off by
             // default.
-            Boolean.TryParse(ConfigurationManager.AppSettings["LogTraceOutputToConsole"],out _logTraceToConsole);
+            Boolean.TryParse(ConfigurationManager.AppSettings[AppSettingKeys.LogTraceOutputToConsole],out _logTraceToConsole);
         }
 
         public void Info(string message)

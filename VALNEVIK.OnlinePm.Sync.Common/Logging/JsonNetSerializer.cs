@@ -36,7 +36,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Logging
         /// </summary>
         public string Serialize(object obj, DateTimeKind kind)
         {
-            DateTimeZoneHandling dateTimeZoneHandling = new DateTimeZoneHandling(); // default: DateTimeZoneHandling.Local
+            DateTimeZoneHandling dateTimeZoneHandling = DateTimeZoneHandling.Local;
             switch (kind)
             {
                 case DateTimeKind.Unspecified:

@@ -20,7 +20,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Logging
     /// base address and DevKey as the API key.
     /// </summary>
     [ExcludeFromCodeCoverage]
-    [Target("LogCentral")]
+    [Target(CustomLogTargets.LogCentral)]
     public class LogCentralTarget : TargetWithLayout
     {
         public string Host { get; set; }
@@ -77,8 +77,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Logging
 
         private static void HandleAsyncResponse(AsyncLogEventInfo logEvent, IRestResponse response)
         {
-            var exception = response.ErrorException;
-            logEvent.Continuation(exception);
+            logEvent.Continuation(response.ErrorException);
         }
 
         private RestClient CreateRestClient()

@@ -3,6 +3,7 @@ using NLog;
 using System.Configuration;
 using System.Runtime.Caching;
 using VALNEVIK.Common;
+using VALNEVIK.OnlinePm.Sync.Common.Constants;
 
 namespace VALNEVIK.OnlinePm.Sync.Common.Logging
 {
@@ -67,7 +68,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Logging
         [ExcludeFromCodeCoverage]
         protected virtual string GetRetryLogInterval()
         {
-            return ConfigurationManager.AppSettings["RetryLogInterval"];
+            return ConfigurationManager.AppSettings[AppSettingKeys.RetryLogInterval];
         }
     }
 }

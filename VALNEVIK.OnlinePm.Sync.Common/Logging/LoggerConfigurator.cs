@@ -26,7 +26,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Logging
             {
                 // Find logging rule
                 var lowerLevelLoggingRule = LogManager.Configuration.LoggingRules
-                    .FirstOrDefault(r => r.Targets.Any(n => n.Name == "LogCentral")
+                    .FirstOrDefault(r => r.Targets.Any(n => n.Name == CustomLogTargets.LogCentral)
                                          && r.Levels.Contains(LogLevel.Info) && r.Levels.Contains(LogLevel.Trace));
 
                 // Acting only when the current state differs keeps repeated calls from adding
@@ -60,7 +60,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Logging
         {
             // First throws when no target named LogCentral exists; the surrounding catch turns
             // this into a warning.
-            Target logCentralTarget = LogManager.Configuration.AllTargets.First(t => t.Name == "LogCentral");
+            Target logCentralTarget = LogManager.Configuration.AllTargets.First(t => t.Name == CustomLogTargets.LogCentral);
             var lowerLevelLoggingRule = new LoggingRule("*", logCentralTarget);
             lowerLevelLoggingRule.EnableLoggingForLevel(LogLevel.Info);
             lowerLevelLoggingRule.EnableLoggingForLevel(LogLevel.Trace);

@@ -10,6 +10,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Managers
     using System.Linq;
     using System.Threading;
 
+    using VALNEVIK.OnlinePm.Sync.Common.Constants;
     using VALNEVIK.OnlinePm.Sync.Common.Exceptions;
     using VALNEVIK.OnlinePm.Sync.Common.Interfaces;
 
@@ -88,7 +89,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Managers
 
                 // The startup load both logs and throws, so a bad lookup file fails Init as a
                 // PracticeDbManagerException.
-                DatabaseCacheLoad(101, true, true);
+                DatabaseCacheLoad(Products.PracticeManagerOnline, true, true);
 
                 // The handler is subscribed after the first load, so a change event always works
                 // from an initialised list.
@@ -114,7 +115,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Managers
 
         protected virtual void DatabaseCacheLoad(int product, bool logErrorsAndWarning = false, bool throwExceptions = true)
         {
-            DatabaseCache.Load(101, _logger, logErrorsAndWarning, throwExceptions);
+            DatabaseCache.Load(product, _logger, logErrorsAndWarning, throwExceptions);
         }
 
         protected virtual LookupFileReadResult LoadLookUpFile(bool logErrorsAndWarning = false, bool throwExceptions = true)
@@ -125,7 +126,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Managers
 
         protected virtual string GetRetryLogInterval()
         {
-            return ConfigurationManager.AppSettings["RetryLogInterval"];
+            return ConfigurationManager.AppSettings[AppSettingKeys.RetryLogInterval];
         }
 
         /// <summary>
@@ -147,7 +148,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Managers
                 {
                     // The cache is reloaded before the callback runs, so subscribers can resolve
                     // the new ids through ConnectionString.
-                    DatabaseCacheLoad(101);
+                    DatabaseCacheLoad(Products.PracticeManagerOnline);
 
                     if (ProvisionedDataSetIdsUpdated != null)
                     {
@@ -313,7 +314,7 @@ namespace VALNEVIK.OnlinePm.Sync.Common.Managers
 
             // Passing false for throwExceptions stops a bad file from throwing out of the change
             // event, and errors are only logged.
-            DatabaseCache.Load(101, _logger, true, false);
+            DatabaseCache.Load(Products.PracticeManagerOnline, _logger, true, false);
 
             if (this.DatabaseCacheUpdated != null)
             {
