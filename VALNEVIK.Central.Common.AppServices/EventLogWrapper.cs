@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Security.AccessControl;
-using VALNEVIK.Central.Common.PFramework;
 using Microsoft.Win32;
-using LogType = System.Diagnostics.EventLog;
 
 namespace VALNEVIK.Central.Common.AppServices
 {
@@ -43,8 +41,8 @@ namespace VALNEVIK.Central.Common.AppServices
 			string sourcePath = HKLM_EVENTLOG_ROOT_KEY + logName;
 			try
 			{
-				if (!LogType.SourceExists(source))
-					LogType.CreateEventSource(source, logName);
+				if (!EventLog.SourceExists(source))
+					EventLog.CreateEventSource(source, logName);
 
 				// The CustomSD value is read from the log's key, not the source's; a missing key
 				// makes GetValue return null, and the exception is caught below. A missing value
@@ -79,10 +77,10 @@ namespace VALNEVIK.Central.Common.AppServices
 
 			try
 			{
-				if (LogType.SourceExists(source))
+				if (EventLog.SourceExists(source))
 				{
 					// Only sources that exist are deleted; a missing source still returns true.
-					LogType.DeleteEventSource(source);
+					EventLog.DeleteEventSource(source);
 					lock (s_SourceList)
 						if (s_SourceList.Contains(source))
 							s_SourceList.Remove(source);
