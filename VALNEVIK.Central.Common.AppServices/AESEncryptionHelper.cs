@@ -45,9 +45,7 @@ namespace VALNEVIK.Central.Common.AppServices
                     cs.Close();
                 }
      
-                var encryptedData = ms.ToArray();
-            
-                return encryptedData;
+                return ms.ToArray();
             }
         }
 
@@ -116,13 +114,13 @@ namespace VALNEVIK.Central.Common.AppServices
             using (var cs = new CryptoStream(fsOut, alg.CreateEncryptor(), CryptoStreamMode.Write))
             {
                 // Then we will read the input file in 4K chunks.
-                var buffer = new byte[4096];
+                var buffer = new byte[BufferSize];
                 int read;
                 do
                 {
                     // The last pass writes a zero-length chunk before the loop ends, which writes
                     // nothing.
-                    read = fsIn.Read(buffer, 0, 4096);
+                    read = fsIn.Read(buffer, 0, BufferSize);
                     cs.Write(buffer, 0, read);
                 }
                 while (read != 0);
@@ -141,7 +139,7 @@ namespace VALNEVIK.Central.Common.AppServices
         public static byte[] Decrypt(byte[] cipherData, byte[] key, byte[] iv)
         {
             // Create a MemoryStream that is going to accept the decrypted bytes 
-            byte[] encryptedData;
+            byte[] decryptedData;
             using (var ms = new MemoryStream())
             {
                 var alg = Aes.Create();
@@ -156,9 +154,9 @@ namespace VALNEVIK.Central.Common.AppServices
                     cs.Write(cipherData, 0, cipherData.Length);
                     cs.Close();
                 }
-                encryptedData = ms.ToArray();
+                decryptedData = ms.ToArray();
             }
-            return encryptedData;
+            return decryptedData;
         }
 
         #endregion
@@ -223,11 +221,11 @@ namespace VALNEVIK.Central.Common.AppServices
             using (var cs = new CryptoStream(fsOut, alg.CreateDecryptor(), CryptoStreamMode.Write))
             {
                 // Then we will read the input file in 4K chunks.
-                var buffer = new byte[4096];
+                var buffer = new byte[BufferSize];
                 int read;
                 do
                 {
-                    read = fsIn.Read(buffer, 0, 4096);
+                    read = fsIn.Read(buffer, 0, BufferSize);
                     cs.Write(buffer, 0, read);
                 }
                 while (read != 0);

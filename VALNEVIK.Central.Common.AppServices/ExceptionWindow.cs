@@ -239,13 +239,13 @@ namespace VALNEVIK.Central.Common.AppServices
             {
                 case 0:
                     Height += 250;
-                    txtDetails.Location = new Point(cmdToggle.Left, cmdToggle.Bottom + 6);
-                    // Fills the enlarged client area and leaves 46 pixels for the Continue button
-                    // row.
-                    txtDetails.Height = ClientSize.Height - txtDetails.Top - 46;
+                    txtDetails.Location = new Point(cmdToggle.Left, cmdToggle.Bottom + SMALL_SPACING);
+                    // Fills the enlarged client area and leaves the bottom spacing for the Continue
+                    // button row.
+                    txtDetails.Height = ClientSize.Height - txtDetails.Top - BOTTOM_SPACING;
                     // Lines the right edge up with the button: 368 + 75 - 13 - 1 = 429, the
                     // designer width.
-                    txtDetails.Width = cmdContinue.Right - 13 - 1;
+                    txtDetails.Width = cmdContinue.Right - STD_SPACING - 1;
                     // The anchor is set only after sizing, so from here on the box grows and
                     // shrinks with the form.
                     txtDetails.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;

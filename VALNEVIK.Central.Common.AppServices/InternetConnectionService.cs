@@ -25,11 +25,9 @@ namespace VALNEVIK.Central.Common.AppServices
 		[Obsolete("Please use VALNEVIK.Client.Common.NetworkContext")]
 		public static bool IsConnectedToInternet()
 		{
-			int description;
+			int flags;
 			// The connection flags are discarded; only the overall result is returned.
-			bool returnValue = InternetGetConnectedState(out description, 0);
-
-			return returnValue;
+			return InternetGetConnectedState(out flags, 0);
 		}
 
 		public static bool TestInternetConnection(string url)

@@ -352,9 +352,9 @@ namespace VALNEVIK.Central.Common.AppServices
             }
             int count = 0;
 
-            foreach (char x in source)
+            foreach (char character in source)
             {
-                if (x == find)
+                if (character == find)
                 {
                     count++;
                 }
@@ -373,16 +373,16 @@ namespace VALNEVIK.Central.Common.AppServices
                 throw new ArgumentNullException("source");
             }
 
-            char p = '\0';
+            char rightmost = '\0';
 
             // An empty string gives '\0', which callers cannot tell apart from a real NUL last
             // character.
             if (source.Length > 0)
             {
-                p = source[source.Length - 1];
+                rightmost = source[source.Length - 1];
             }
 
-            return p;
+            return rightmost;
         }
 
         /// <summary>
@@ -520,8 +520,7 @@ namespace VALNEVIK.Central.Common.AppServices
         public static string GenerateKeyTag(int id1, int id2)
         {
             // Example: (3, 17) gives "3_17".
-            string keytag = string.Format("{0}_{1}", id1, id2);
-            return keytag;
+            return string.Format("{0}_{1}", id1, id2);
         }
     }
 }
