@@ -163,17 +163,17 @@ namespace VALNEVIK.Central.Common.AppServices
 
         internal static string GetFolderByCentralKey()
         {
-            var central_key = HKLM_CENTRAL_KEY;
+            var centralKey = HKLM_CENTRAL_KEY;
 
             // A 64-bit process sees the native registry view, so it reads Wow6432Node explicitly.
             // A 32-bit process is redirected there by Windows. Both therefore read the 32-bit
             // view.
             if (IntPtr.Size == 8)
             {
-                central_key = HKLM_WOW_CENTRAL_KEY;
+                centralKey = HKLM_WOW_CENTRAL_KEY;
             }
 
-            var folder = Registry.GetValue(central_key, DEPLOYFOLDER_NAME, null) as string;
+            var folder = Registry.GetValue(centralKey, DEPLOYFOLDER_NAME, null) as string;
 
             // A folder is accepted only if it exists and holds ClientFrameWork.exe; otherwise an
             // empty string is returned.
@@ -187,13 +187,13 @@ namespace VALNEVIK.Central.Common.AppServices
 
         internal static string GetFolderByVpmKey()
         {
-            var VPM_key = HKLM_VPM_KEY;
+            var vpmKey = HKLM_VPM_KEY;
             if (IntPtr.Size == 8)
             {
-                VPM_key = HKLM_WOW_VPM_KEY;
+                vpmKey = HKLM_WOW_VPM_KEY;
             }
 
-            var folder = Registry.GetValue(VPM_key, DEPLOYFOLDER_NAME, null) as string;
+            var folder = Registry.GetValue(vpmKey, DEPLOYFOLDER_NAME, null) as string;
 
             // A folder is accepted only if it exists and holds Lookup.xml.
             if (!string.IsNullOrEmpty(folder) && Directory.Exists(folder) && IsLookUpXmlExists(folder))
@@ -218,8 +218,8 @@ namespace VALNEVIK.Central.Common.AppServices
 
         private static bool IsKeyDataStoreExists(string folder)
         {
-            var lookUpXmlPath = Path.Combine(folder, KEYDATASTORE_DLL);
-            return File.Exists(lookUpXmlPath);
+            var keyDataStorePath = Path.Combine(folder, KEYDATASTORE_DLL);
+            return File.Exists(keyDataStorePath);
         }
     }
 }

@@ -517,9 +517,9 @@ namespace VALNEVIK.Central.Common.AppServices
 		/// <returns>An xml document</returns>
 		private XmlDocument GetXmlDocument(string fullFilePath)
 		{
-			XmlDocument reader = new XmlDocument();
+			XmlDocument document = new XmlDocument();
 			// A null resolver stops the document from fetching external DTDs or entities.
-			reader.XmlResolver = null;
+			document.XmlResolver = null;
 			try
 			{
 				if (FileSysUtility.IsUrl(fullFilePath))
@@ -529,13 +529,13 @@ namespace VALNEVIK.Central.Common.AppServices
 					{
 						using (Stream stream = response.GetResponseStream())
 						{
-							reader.Load(stream);
+							document.Load(stream);
 						}
 					}
 				}
 				else
 				{
-					reader.Load(fullFilePath);
+					document.Load(fullFilePath);
 				}
 			}
 			catch (Exception exp)
@@ -546,7 +546,7 @@ namespace VALNEVIK.Central.Common.AppServices
 			}
 			// On failure an empty document is returned, which callers detect by its empty
 			// OuterXml.
-			return reader;
+			return document;
 		}
 
 		/// <summary>
@@ -559,13 +559,13 @@ namespace VALNEVIK.Central.Common.AppServices
 		{
 			string mappingFileSubPath = string.Empty;
 
-			XmlDocument reader = GetXmlDocument(ProductsHelpInfoPath);
-			if (!string.IsNullOrEmpty(reader.OuterXml))
+			XmlDocument document = GetXmlDocument(ProductsHelpInfoPath);
+			if (!string.IsNullOrEmpty(document.OuterXml))
 			{
 				// The product name is inserted into the XPath unescaped, so a name containing a
 				// quote makes the query fail.
 				string xpathToProduct = string.Format("Products/Product[@Name='{0}']", productName);
-				XmlNode productNode = reader.SelectSingleNode(xpathToProduct);
+				XmlNode productNode = document.SelectSingleNode(xpathToProduct);
 				if (productNode != null)
 				{
 					mappingFileSubPath = productNode.Attributes.GetNamedItem("XmlFilePath").Value;
@@ -593,18 +593,18 @@ namespace VALNEVIK.Central.Common.AppServices
 
 			//try to detect whether this is a DynamicMerge help project, if not use 'MergedHelp' as the version detector.
 			var fullFilePath = FileSysUtility.Combine(HelpFinder.MergedHelpPath, mappingFileSubPath);
-			XmlDocument reader = GetXmlDocument(fullFilePath);
-			if (!string.IsNullOrEmpty(reader.OuterXml))
+			XmlDocument document = GetXmlDocument(fullFilePath);
+			if (!string.IsNullOrEmpty(document.OuterXml))
 			{
 				// Create the XmlNamespaceManager.
-				XmlNamespaceManager mngr = new XmlNamespaceManager(reader.NameTable);
+				XmlNamespaceManager namespaceManager = new XmlNamespaceManager(document.NameTable);
 
 				// Add the namespace used in books.xml to the XmlNamespaceManager.
-				mngr.AddNamespace("wwh", "urn:WebWorks-Help-Book-Files-Schema");
+				namespaceManager.AddNamespace("wwh", "urn:WebWorks-Help-Book-Files-Schema");
 
 				string xpathToTopic = string.Format("wwh:WebWorksHelpBook/wwh:TopicMap/wwh:Topic[@name='{0}']", helpTag);
 
-				XmlNode topicNode = reader.SelectSingleNode(xpathToTopic, mngr);
+				XmlNode topicNode = document.SelectSingleNode(xpathToTopic, namespaceManager);
 				if (topicNode == null)
 				{
 					string methodName = string.Format("{0}.{1}", GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name);

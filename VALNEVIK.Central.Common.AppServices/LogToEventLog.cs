@@ -17,7 +17,7 @@ namespace VALNEVIK.Central.Common.AppServices
 		}
 
 		// Converts from switch severity levels to windows event levels
-		private EventLogEntryType CovertSeverityToType(LogSeverity severity)
+		private EventLogEntryType ConvertSeverityToType(LogSeverity severity)
 		{
 			// Debug and Info both map to Information. Error, Fatal and any unknown value map to
 			// Error.
@@ -79,7 +79,7 @@ namespace VALNEVIK.Central.Common.AppServices
                     using (EventLog eventLog = new EventLog())
                     {
                         eventLog.Source = e.Product;
-                        eventLog.WriteEntry(message, CovertSeverityToType(e.Severity));
+                        eventLog.WriteEntry(message, ConvertSeverityToType(e.Severity));
                     }
                 }
             }

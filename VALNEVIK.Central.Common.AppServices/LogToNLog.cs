@@ -22,9 +22,9 @@ namespace VALNEVIK.Central.Common.AppServices
         /// </summary>
         private bool m_NeedToCheckOpenMode = true;
 
-        private System.IO.Stream                  m_Stream;
-        private string                            m_FileName;
-        private System.         IO.FileMode       m_FileOpenMode;
+        private Stream m_Stream;
+        private string m_FileName;
+        private FileMode m_FileOpenMode;
         private NLog.Logger _nLogLogger;
 
         public LogToNLog()
@@ -85,8 +85,8 @@ namespace VALNEVIK.Central.Common.AppServices
                 var logMessage = string.Empty;
 
                 string assetsName = "Assets";
-                string ClientAccountingName = "ClientAccounting";
-                string WorkpapersName       = "Workpapers";
+                string clientAccountingName = "ClientAccounting";
+                string workpapersName = "Workpapers";
 
                 string methodName = "";
                 if (e.Exception != null)
@@ -110,13 +110,13 @@ namespace VALNEVIK.Central.Common.AppServices
                         {
                             productName = assetsName;
                         }
-                        else if (e.Exception.Source.Contains(ClientAccountingName))
+                        else if (e.Exception.Source.Contains(clientAccountingName))
                         {
-                            productName = ClientAccountingName;
+                            productName = clientAccountingName;
                         }
-                        else if (e.Exception.Source.Contains(WorkpapersName))
+                        else if (e.Exception.Source.Contains(workpapersName))
                         {
-                            productName = WorkpapersName;
+                            productName = workpapersName;
                         }
                         else
                         {

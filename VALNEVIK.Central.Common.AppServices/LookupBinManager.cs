@@ -97,8 +97,8 @@ namespace VALNEVIK.Central.Common.AppServices
                 var content =  ReadEncryptedContent(lookupBinPath);
                 // The constructor loads the key library. It runs inside this try, so key-loading
                 // failures are logged and return null too.
-                var _decryptionService = new DataManagementService();
-                content = _decryptionService.DecryptData(content);
+                var decryptionService = new DataManagementService();
+                content = decryptionService.DecryptData(content);
                 
                 var doc = new XmlDocument();
                 // With no resolver, external DTDs and entities are not fetched.

@@ -70,12 +70,12 @@ namespace VALNEVIK.Central.Common.AppServices
         {
             // ToList materialises the entries so each can be updated in place and returned.
             var list = _lookupXmlManager.ReadLookupConnections().ToList();
-            foreach (var cnn in list)
+            foreach (var connection in list)
             {
                 // The lookup.bin document is cached, so the file is decrypted once, not once per
                 // entry.
-                var lookupCredential = _lookupBinManager.ReadCredential(cnn.Key);
-                UpdateLookupConnectionCredential(cnn, lookupCredential);
+                var lookupCredential = _lookupBinManager.ReadCredential(connection.Key);
+                UpdateLookupConnectionCredential(connection, lookupCredential);
             }
             return list;
         }

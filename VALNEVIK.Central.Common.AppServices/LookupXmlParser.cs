@@ -137,9 +137,9 @@ namespace VALNEVIK.Central.Common.AppServices
             
             foreach (XmlNode node in nodes)
             {
-                var cnn = Parse(node);
-                if (cnn != null)
-                    connections.Add(cnn);
+                var connection = Parse(node);
+                if (connection != null)
+                    connections.Add(connection);
             }
             return connections;
         }

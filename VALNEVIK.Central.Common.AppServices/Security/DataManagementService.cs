@@ -23,7 +23,7 @@ namespace VALNEVIK.Central.Common.AppServices.Security
 
         private const string DllName64 = "KeyDataStore64.dll";
         
-        private const int Rounds = 5;
+        private const int Rows = 5;
 
         private readonly string _cipherKey;
         
@@ -60,7 +60,7 @@ namespace VALNEVIK.Central.Common.AppServices.Security
         private List<string> LoadKey()
         {
             var keys = new List<string>();
-            for (var i = 0; i < Rounds; i++)
+            for (var i = 0; i < Rows; i++)
             {
                 // Rows are trimmed so surrounding whitespace cannot shift seed positions.
                 keys.Add(_keyService.GetData(i).Trim());

@@ -213,13 +213,13 @@ namespace VALNEVIK.Central.Common.AppServices.Security
 
         /// <summary>
         /// This always throws, so each caller's return after its catch is reached only when the
-        /// native call completed. The message reads "&lt;extrMessage&gt;&lt;newline&gt;Reason:
+        /// native call completed. The message reads "&lt;extraMessage&gt;&lt;newline&gt;Reason:
         /// &lt;inner message&gt;", and ex is kept as the inner exception.
         /// </summary>
-        internal void HandleExceptionError(string extrMessage, Exception ex)
+        internal void HandleExceptionError(string extraMessage, Exception ex)
         {
             const string mask = "{0}{1}Reason: {2}";
-            var message = string.Format(mask, extrMessage, Environment.NewLine, ex.Message);
+            var message = string.Format(mask, extraMessage, Environment.NewLine, ex.Message);
 
             throw new Exception(message, ex);
         }

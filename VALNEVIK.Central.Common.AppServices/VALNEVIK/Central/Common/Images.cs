@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 
-using VALNEVIK.Central.Common;
-
 namespace VALNEVIK.Central.Common
 {
 	/// <summary>
