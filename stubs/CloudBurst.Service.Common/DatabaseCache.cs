@@ -1,7 +1,7 @@
 // Stand-in for the maker's CloudBurst.Service.Common library, which can't be had: only the members
-// this project calls. The lookup file is read through 006's LookupConnectionManager (the
-// "LookUpXMLPath" app setting); the cache maps each data set id provisioned for a product to the
-// connection string of its database.
+// this project calls. The lookup file is read through VALNEVIK.Central.Common.AppServices'
+// LookupConnectionManager (the "LookUpXMLPath" app setting); the cache maps each data set id
+// provisioned for a product to the connection string of its database.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -44,8 +44,9 @@ namespace CloudBurst.Service.Common
                     throw new FileNotFoundException("The lookup file was not found.");
                 }
 
-                // 006 keeps one parsed lookup.xml and lookup.bin per path for the whole process;
-                // forget them so that the files are read as they are now.
+                // VALNEVIK.Central.Common.AppServices keeps one parsed lookup.xml and lookup.bin
+                // per path for the whole process; forget them so that the files are read as they
+                // are now.
                 foreach (var manager in new[] { "LookupXmlManager", "LookupBinManager" })
                     typeof(LookupConnectionManager).Assembly.GetType("VALNEVIK.Central.Common.AppServices." + manager)
                         .GetField("_doc", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

@@ -2,7 +2,7 @@
 // here: one HttpListener on 127.0.0.1. Its users, clients, refresh tokens and tenants' broker
 // queue states come from a JSON data file; access tokens are issued at run time.
 //   usage: SyncApi.exe <port> <data file>
-// Sign-in, under /oauth2/v1/ (form bodies as 002's OAuthHelper sends them):
+// Sign-in, under /oauth2/v1/ (form bodies as VALNEVIK.Common's OAuthHelper sends them):
 //   POST authorize               grant_type=password or refresh_token -> {access_token, refresh_token, expires_in}
 //   GET  validate                Bearer access token -> {uid, username, expires_at}
 //   POST revoke                  refresh_token -> "OK"
