@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Reflection;
+using VALNEVIK.Common;
 using VALNEVIK.OnlinePm.Sync.Common;
 using VALNEVIK.OnlinePm.Sync.Common.Exceptions;
 using VALNEVIK.OnlinePm.Sync.Common.Interfaces;
@@ -16,7 +17,7 @@ namespace VALNEVIK.OnlinePm.Sync.Client.Status.Utility
     {
 
         public const string TenantIdHeaderName = "x-myobapi-tenantid";
-        public const string AccessTokenHeaderName = "x-myobapi-accesstoken";
+        public const string AccessTokenHeaderName = HeaderTokens.AccessTokenKey;
         public const string SyncClientVersionHeaderName = "x-myobapi-syncclientversion";
         public const string RequestIdHeaderName = "x-myobapi-requestid";
         protected String SyncClientVersion { get; private set; }
